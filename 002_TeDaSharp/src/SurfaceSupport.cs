@@ -39,7 +39,7 @@ namespace TeDaSharp.Elements
             else this.directions = directs;
             this.propertyID = 0;
             if ((u_normalized != -1.0 && v_normalized == -1.0) || (u_normalized == -1.0 || v_normalized != -1.0))
-                this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyEdgeSupport(0, b_dispX, b_dispY, b_dispZ, b_rot, has_ref: true));
+                this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyEdgeSupport(0, b_dispX, b_dispY, b_dispZ, b_rot, ny2: true));
             if (u_normalized != -1.0 && v_normalized != -1.0)
                 this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyVertexSupport(0, b_dispX, b_dispY, b_dispZ, this.bool_rot_tor, has_ref: true));
         }

@@ -297,6 +297,8 @@ namespace Quarelin.PreprocessingComponents
             ptSupsDirections.Clear();
             ptLoads.Clear();
             srfLoads.Clear();
+            curveSupports.Clear();
+            curveLoads.Clear();
             cctPoints.Clear();
             slidingPoints.Clear();
             cPAPoints.Clear();
@@ -413,6 +415,7 @@ namespace Quarelin.PreprocessingComponents
                 else if (supp is StructuralBcElementSupportCurve)
                 {
                     var curveSupp = supp as StructuralBcElementSupportCurve;
+                    curveSupports.Add(curveSupp);
                     Curve crv;
                     addCurveSupport(curveSupp, out crv);
                     supGeometries.Add(crv);
@@ -446,6 +449,7 @@ namespace Quarelin.PreprocessingComponents
                 if (load is StructuralBcElementLoadCurve)
                 {
                     var curveLoad = load as StructuralBcElementLoadCurve;
+                    curveLoads.Add(curveLoad);
                     Curve crv;
                     addCurveLoad(curveLoad, out crv);
                     if (crv != null)
@@ -454,6 +458,7 @@ namespace Quarelin.PreprocessingComponents
                 if (load is StructuralBcElementLoadSurface)
                 {
                     var surfaceLoad = load as StructuralBcElementLoadSurface;
+                    srfLoads.Add(surfaceLoad);
                     Brep brep;
                     addSrfLoad(surfaceLoad, out brep);
                     if (brep != null)

@@ -10,7 +10,6 @@ using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Runtime;
 using TeDaSharp.Elements;
-using TeDaSharp.ObjectTypes;
 using TeDaSharp.UserData;
 #endregion
 
@@ -567,7 +566,7 @@ namespace TeDaSharp.Analyses
                     }
                     if (userDataBC.load != null)
                     {
-                        userData1.myElementDataSurface.addLoad(userDataBC.load);
+                        userData1.myElementDataSurface.addLoad(userDataBC.load, false);
                         int type = -1;
                         if (userDataBC.load.type == "DEAD")
                             type = 1;
@@ -1043,7 +1042,7 @@ namespace TeDaSharp.Analyses
                                 if (userData_two_edge.load != null)
                                 {
                                     userData_one_crv.myElementDataCurve.addLoad(new CurveLoad(userData_two_edge.load.loadX, userData_two_edge.load.loadY,
-                                        userData_two_edge.load.loadZ, userData_two_edge.load.factor, userData_two_edge.load.description));
+                                        userData_two_edge.load.loadZ, userData_two_edge.load.factor, userData_two_edge.load.description), false);
                                     userData_one_crv.myElementDataCurve.load[userData_one_crv.myElementDataCurve.load.Count - 1].LdCom_id = userData_two_edge.load.LdCom_id;
 
                                     int type = -1;

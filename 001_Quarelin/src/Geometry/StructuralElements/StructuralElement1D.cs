@@ -9,7 +9,6 @@ using TeDaSharp.Analyses;
 using TeDaSharp.Refinement;
 using TeDaSharp.UserData;
 using Rhino;
-using TeDaSharp.MaterialProperties;
 
 namespace Quarelin.StructuralElements
 {

@@ -126,7 +126,7 @@ namespace Quarelin.Preprocessing
                     string filepath = "";
                     if (localFilePath != "")
                     {
-                        filepath = localFilePath + "\\";
+                        filepath = localFilePath + System.IO.Path.DirectorySeparatorChar;
                     }
                     else
                     {
@@ -136,7 +136,7 @@ namespace Quarelin.Preprocessing
                             this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Safe .gh-file and refresh script to start the simulation!");
                             return;
                         }
-                        filepath = new System.IO.DirectoryInfo(filepathGH).Parent.FullName + "\\";
+                        filepath = new System.IO.DirectoryInfo(filepathGH).Parent.FullName + System.IO.Path.DirectorySeparatorChar;
                     }
                     model.Path = filepath;
 
@@ -336,7 +336,7 @@ namespace Quarelin.Preprocessing
                 string filepath = "";
                 if (localFilePath != "")
                 {
-                    filepath = localFilePath + "\\";
+                    filepath = localFilePath + System.IO.Path.DirectorySeparatorChar;
                 }
                 else
                 {
@@ -346,7 +346,7 @@ namespace Quarelin.Preprocessing
                         this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Safe .gh-file and refresh script to start the simulation!");
                         return;
                     }
-                    filepath = new System.IO.DirectoryInfo(filepathGH).Parent.FullName + "\\";
+                    filepath = new System.IO.DirectoryInfo(filepathGH).Parent.FullName + System.IO.Path.DirectorySeparatorChar;
                 }
                 model.Path = filepath;
 
@@ -576,7 +576,7 @@ namespace Quarelin.Preprocessing
             List<String> possibleError = new List<string>();
             try
             {
-                output = System.IO.File.ReadAllLines(folderLocation + "\\out.err");
+                output = System.IO.File.ReadAllLines(System.IO.Path.Combine(folderLocation, "out.err"));
                 if (output.Length != 0)
                 {
                     foreach (string e in output) { possibleError.Add(e); }
@@ -598,7 +598,7 @@ namespace Quarelin.Preprocessing
             List<String> possibleError = new List<string>();
             try
             { 
-                output = System.IO.File.ReadAllLines(folderLocation + "\\out.log");
+                output = System.IO.File.ReadAllLines(System.IO.Path.Combine(folderLocation, "out.log"));
 				if (output.Length != 0)
                 {
                     foreach (string e in output) { possibleError.Add(e); }

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Linq;
 
 using Rhino.Geometry;
+using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
@@ -17,10 +18,7 @@ using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Parameters;
 using GH_IO.Serialization;
 using Quarelin.StructuralElements;
-using Quarelin.Results;
 
-using Quarelin.StructuralElements.LoadDefinition;
-using Quarelin.StructuralElements.Sets;
 
 
 namespace Quarelin.Postprocessing.GUI

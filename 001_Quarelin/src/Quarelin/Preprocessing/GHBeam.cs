@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
-using TeDaSharp.Properties;
 using Quarelin.StructuralElements;
 using TeDaSharp.Materials;
 using Quarelin.Sections;

@@ -10,7 +10,6 @@ using TeDaSharp.Refinement;
 using TeDaSharp.Materials;
 using TeDaSharp.Elements;
 using Quarelin.StructuralElements;
-using TeDaSharp.Properties;
 
 namespace Quarelin.Preprocessing
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Rhino.Geometry;
 using Grasshopper.Kernel;
 using TeDaSharp.Refinement;
-using TeDaSharp.Properties;
 
 namespace Quarelin.Preprocessing
 {

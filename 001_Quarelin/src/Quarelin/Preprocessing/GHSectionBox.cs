@@ -1,7 +1,6 @@
 using System;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
-using TeDaSharp.Properties;
 using Quarelin.Sections;
 
 namespace Quarelin.Preprocessing

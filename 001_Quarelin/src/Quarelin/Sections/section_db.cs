@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 
 #region namespaces
-using Quarelin.Graphics;
 using Quarelin;
-using Quarelin.Geometry;
 using Quarelin.Sections;
 #endregion
 

@@ -2396,6 +2396,7 @@ namespace Quarelin.Sections
         }
         #endregion
         #region Section Profile Custumization
+        public List<string> jy() { return SectioneLst(); }
         public List<string> SectioneLst()
         { 
             List <string> profilS = new List<string>

@@ -10,9 +10,7 @@ using Quarelin.Preprocessing.GUI;
 
 using TeDaSharp;
 using TeDaSharp.Analyses;
-using TeDaSharp.Boundaries;
 using TeDaSharp.Elements;
-using TeDaSharp.Loads;
 
 namespace Quarelin.Preprocessing.GUI
 {

@@ -8,9 +8,7 @@ using Quarelin;
 using Quarelin.Preprocessing.GUI;
 using TeDaSharp;
 using TeDaSharp.Analyses;
-using TeDaSharp.Boundaries;
 using TeDaSharp.Elements;
-using TeDaSharp.Loads;
 using TeDaSharp.Materials;
 
 using Grasshopper.Kernel.Special;

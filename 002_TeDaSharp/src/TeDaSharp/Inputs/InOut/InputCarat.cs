@@ -11,8 +11,6 @@ using Rhino.DocObjects.Tables;
 using TeDaSharp.UserData;
 using TeDaSharp.Elements;
 using TeDaSharp.ElementProperties;
-using TeDaSharp.Connections;
-using TeDaSharp.Connections.Types;
 using TeDaSharp.Materials;
 using Rhino;
 using System.Windows.Forms;

@@ -7,7 +7,6 @@ using Rhino.DocObjects;
 using Rhino.Collections;
 
 using TeDaSharp;
-using TeDaSharp.Utilities;
 using TeDaSharp.Refinement;
 using TeDaSharp.ElementProperties;
 
