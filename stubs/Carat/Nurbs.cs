@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry;
+using Rhino.Geometry.Collections;
 
 namespace CaratStandIn
 {
@@ -44,13 +45,12 @@ namespace CaratStandIn
         static void Insert(List<NurbsCurve> cs, List<double> ks) { foreach (NurbsCurve c in cs) { foreach (double k in ks) { c.Knots.InsertKnot(k); } } }
 
         // knots the plug-in inserts: every span split into n (INSERT_TYPE 0)
-        static List<double> SubDiv(NurbsCurve c, int n)
+        static List<double> SubDiv(IEnumerable<double[]> spans, int n)
         {
             List<double> ks = new List<double>();
-            for (int i = 0; n != 0 && i < c.SpanCount; i++)
+            foreach (double[] s in spans.Where(x => n != 0))
             {
-                double a = c.SpanDomain(i).Min, b = c.SpanDomain(i).Max;
-                for (int j = 0; j < n - 1; j++) { ks.Add(a + (j + 1) * (b - a) / n); }
+                for (int j = 0; j < n - 1; j++) { ks.Add(s[0] + (j + 1) * (s[1] - s[0]) / n); }
             }
             return ks;
         }
@@ -64,15 +64,15 @@ namespace CaratStandIn
             return l + (c.PointAt(max) - prev).Length;
         }
         // knots the plug-in inserts for an approximate element size (INSERT_TYPE 1)
-        static List<double> EleSize(NurbsCurve c, double size, double length)
+        static List<double> EleSize(IList<double> k, double domain, double size, double length)
         {
             List<double> ks = new List<double>();
             double f = size / length;
             if (size == 0 || !(f > 0.000001 && f < 1)) { return ks; }
-            double h = f * c.Domain.Length;
-            for (int i = 0; i < c.Knots.Count - 1; i++)
+            double h = f * domain;
+            for (int i = 0; i < k.Count - 1; i++)
             {
-                double a = c.Knots[i], b = c.Knots[i + 1];
+                double a = k[i], b = k[i + 1];
                 if (b - a <= h) { continue; }
                 int n = Convert.ToInt32(Math.Ceiling((b - a) / h));
                 for (int j = 0; j < n - 1; j++) { ks.Add((1 + j) * (1 / Convert.ToDouble(n)) * (b - a) + a); }
@@ -88,34 +88,54 @@ namespace CaratStandIn
             {
                 List<NurbsCurve> c = new List<NurbsCurve> { Curve(p, Rhino(u), pts) };
                 Elevate(c, pd);
-                Insert(c, type == 1 ? EleSize(c[0], P_(rf, "ELE_SIZE_U", 0), Length(c[0])) : SubDiv(c[0], (int)P_(rf, "SUBDIV_U", 0)));
+                Insert(c, type == 1 ? EleSize(Enumerable.Range(0, c[0].Knots.Count).Select(i => c[0].Knots[i]).ToList(), c[0].Domain.Length, P_(rf, "ELE_SIZE_U", 0), Length(c[0]))
+                    : SubDiv(Enumerable.Range(0, c[0].SpanCount).Select(i => new[] { c[0].SpanDomain(i).Min, c[0].SpanDomain(i).Max }), (int)P_(rf, "SUBDIV_U", 0)));
                 Set(c[0].Degree, 0, Full(c[0]), null, Pts(c[0]), c[0].Points.Count, 1);
                 return;
             }
             int nv = pts.Count / nu;
-            List<NurbsCurve> rows = Enumerable.Range(0, nv).Select(j => Curve(p, Rhino(u), pts.Skip(j * nu).Take(nu).ToList())).ToList();
-            Elevate(rows, pd);
-            double[][][] rp = rows.Select(Pts).ToArray();
-            int mu = rp[0].Length;
-            List<NurbsCurve> cols = Enumerable.Range(0, mu).Select(i => Curve(q, Rhino(v), rp.Select(r => r[i]).ToList())).ToList();
-            Elevate(cols, qd);
-            List<double> ku, kv;
+            NurbsSurface sf = NurbsSurface.Create(3, true, p + 1, q + 1, nu, nv);
+            double[] ru = Rhino(u), rv = Rhino(v);
+            for (int i = 0; i < ru.Length; i++) { sf.KnotsU[i] = ru[i]; }
+            for (int i = 0; i < rv.Length; i++) { sf.KnotsV[i] = rv[i]; }
+            for (int k = 0; k < pts.Count; k++) { double[] c = pts[k]; sf.Points.SetControlPoint(k % nu, k / nu, new ControlPoint(c[0] * c[3], c[1] * c[3], c[2] * c[3], c[3])); }
+            if (pd > p) { sf.IncreaseDegreeU(pd); }
+            if (qd > q) { sf.IncreaseDegreeV(qd); }
             if (type == 1)
             {
-                ku = EleSize(rows[0], P_(rf, "ELE_SIZE_U", 0), 0.5 * (Length(rows[0]) + Length(rows[nv - 1])));
-                kv = EleSize(cols[0], P_(rf, "ELE_SIZE_V", 0), 0.5 * (Length(cols[0]) + Length(cols[mu - 1])));
+                double[] len = new double[2];
+                for (int dir = 0; dir < 2; dir++)
+                {
+                    NurbsSurfaceKnotList ka = dir == 0 ? sf.KnotsU : sf.KnotsV, kb = dir == 0 ? sf.KnotsV : sf.KnotsU;
+                    int d = Math.Max(5, ka.Count - 2 * sf.Degree(dir) + 2);
+                    double min = ka[0], max = ka[ka.Count - 1], iv = sf.Domain(dir).Length;
+                    foreach (double fix in new[] { kb[0], kb[kb.Count - 1] })
+                    {
+                        Func<double, Point3d> at = x => dir == 0 ? sf.PointAt(x, fix) : sf.PointAt(fix, x);
+                        Point3d prev = at(min);
+                        double l = 0;
+                        for (int i = 1; i < d - 1; i++) { Point3d pt = at(min + Convert.ToDouble(i) / Convert.ToDouble(d) * iv); l += (pt - prev).Length; prev = pt; }
+                        len[dir] += l + (at(max) - prev).Length;
+                    }
+                }
+                List<double> ku = EleSize(sf.KnotsU.ToList(), sf.Domain(0).Length, P_(rf, "ELE_SIZE_U", 0), len[0] * 0.5);
+                List<double> kv = EleSize(sf.KnotsV.ToList(), sf.Domain(1).Length, P_(rf, "ELE_SIZE_V", 0), len[1] * 0.5);
+                foreach (double k in ku) { sf.KnotsU.InsertKnot(k); }
+                foreach (double k in kv) { sf.KnotsV.InsertKnot(k); }
             }
             else
             {
-                ku = SubDiv(rows[0], (int)P_(rf, "SUBDIV_U", 0));
-                kv = SubDiv(cols[0], (int)P_(rf, "SUBDIV_V", 0));
+                for (int dir = 0; dir < 2; dir++)
+                {
+                    int n = (int)P_(rf, dir == 0 ? "SUBDIV_U" : "SUBDIV_V", 0);
+                    double[] sv = sf.GetSpanVector(dir);
+                    List<double> ks = SubDiv(Enumerable.Range(0, sf.SpanCount(dir)).Select(i => new[] { sv[i], sv[i + 1] }), n);
+                    foreach (double k in ks) { (dir == 0 ? sf.KnotsU : sf.KnotsV).InsertKnot(k); }
+                }
             }
-            Insert(cols, kv);
-            double[][][] cp = cols.Select(Pts).ToArray();
-            double[] ur = Rhino(Full(rows[0]));
-            List<NurbsCurve> rows2 = Enumerable.Range(0, cp[0].Length).Select(j => Curve(rows[0].Degree, ur, cp.Select(c => c[j]).ToList())).ToList();
-            Insert(rows2, ku);
-            Set(rows2[0].Degree, cols[0].Degree, Full(rows2[0]), Full(cols[0]), rows2.SelectMany(Pts).ToArray(), rows2[0].Points.Count, rows2.Count);
+            int cu = sf.Points.CountU, cv = sf.Points.CountV;
+            Func<NurbsSurfaceKnotList, double[]> full = kl => new[] { kl[0] }.Concat(kl).Concat(new[] { kl[kl.Count - 1] }).ToArray();
+            Set(sf.Degree(0), sf.Degree(1), full(sf.KnotsU), full(sf.KnotsV), Enumerable.Range(0, cu * cv).Select(k => { ControlPoint c = sf.Points.GetControlPoint(k % cu, k / cu); return new[] { c.Location.X, c.Location.Y, c.Location.Z, c.Weight }; }).ToArray(), cu, cv);
         }
         static double P_(string rf, string key, double def) { return rf == null ? def : CaratStandIn.P.Num(rf, key, def); }
 

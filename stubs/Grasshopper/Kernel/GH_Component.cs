@@ -35,13 +35,13 @@ namespace Grasshopper.Kernel
         DisplayMaterial ShadeMaterial { get; }
     }
 
-    /// <summary>Preview arguments a host creates to call DrawViewportWires/DrawViewportMeshes.</summary>
+    /// <summary>Preview arguments a host creates to call DrawViewportWires/DrawViewportMeshes; Display records the drawing.</summary>
     public class GH_PreviewArgs : IGH_PreviewArgs
     {
-        public DisplayPipeline Display { get; set; }
-        public RhinoViewport Viewport { get; set; }
+        public DisplayPipeline Display { get; set; } = new DisplayPipeline();
+        public RhinoViewport Viewport { get; set; } = new RhinoViewport();
         public Color WireColour { get; set; } = Color.FromArgb(150, 0, 0);
-        public DisplayMaterial ShadeMaterial { get; set; }
+        public DisplayMaterial ShadeMaterial { get; set; } = new DisplayMaterial();
     }
 
     public class GH_ComponentParamServer

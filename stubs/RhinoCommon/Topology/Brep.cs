@@ -133,6 +133,7 @@ namespace Rhino.Geometry
                 {
                     BrepLoop loop = src.L[li];
                     BrepLoop nl = b.AddLoop(nf, loop.LoopType);
+                    loop.CopyUserDataTo(nl);
                     foreach (int ti in loop.TI)
                     {
                         BrepTrim t = src.T[ti];
@@ -171,7 +172,9 @@ namespace Rhino.Geometry
             BrepVertex nv;
             if (!map.TryGetValue(v, out nv))
             {
+                int count = V.Count;
                 nv = AddVertex(v.Location, tol);
+                if (V.Count > count) v.CopyUserDataTo(nv);
                 map[v] = nv;
             }
             return nv;
@@ -208,13 +211,13 @@ namespace Rhino.Geometry
             return DuplicateBrep();
         }
 
+        public override bool HasBrepForm { get { return true; } }
+
         public static Brep MergeBreps(IEnumerable<Brep> brepsToMerge, double tolerance)
         {
             List<Brep> list = brepsToMerge.Where(x => x != null).ToList();
             if (list.Count == 0) return null;
-            Brep b = CopyFaces(list.SelectMany(x => x.F), -1);
-            list[0].CopyUserDataTo(b);
-            return b;
+            return CopyFaces(list.SelectMany(x => x.F), -1);
         }
 
         public static Brep[] JoinBreps(IEnumerable<Brep> brepsToJoin, double tolerance)
@@ -348,8 +351,10 @@ namespace Rhino.Geometry
 
         public static Brep[] CreateBooleanIntersection(Brep firstBrep, Brep secondBrep, double tolerance)
         {
-            // approximation: the faces of the first brep whose sample points all lie on the second brep
-            List<BrepFace> common = firstBrep.F.Where(f => TopoUtil.Grid(f, 4).All(p => secondBrep.ClosestPoint(p).DistanceTo(p) <= tolerance * 10)).ToList();
+            // approximation: the faces of one brep whose sample points all lie on the other brep
+            Func<Brep, Brep, List<BrepFace>> on = (a, b) => a.F.Where(f => TopoUtil.Grid(f, 4).All(p => b.ClosestPoint(p).DistanceTo(p) <= tolerance * 10)).ToList();
+            List<BrepFace> common = on(firstBrep, secondBrep);
+            if (common.Count == 0) common = on(secondBrep, firstBrep);
             if (common.Count == 0) return new Brep[0];
             return new[] { CopyFaces(common, tolerance) };
         }

@@ -15,7 +15,6 @@ namespace Rhino.Geometry.Intersect
         public bool IsPoint { get { return !overlap; } }
         public bool IsOverlap { get { return overlap; } }
         public Point3d PointA { get; internal set; }
-        public Point3d PointB { get; internal set; }
         public double ParameterA { get; internal set; }
         public double ParameterB { get; internal set; }
         public Interval OverlapA { get; internal set; }
@@ -58,12 +57,12 @@ namespace Rhino.Geometry.Intersect
             {
                 Point3d p0 = curveA.PointAt(r.T0), p1 = curveA.PointAt(r.T1);
                 double b0 = snapB(paramB(r.T0), p0), b1 = snapB(paramB(r.T1), p1);
-                events.Add(new IntersectionEvent { overlap = true, OverlapA = r, OverlapB = new Interval(b0, b1), ParameterA = r.T0, ParameterB = b0, PointA = p0, PointB = curveB.PointAt(b0) });
+                events.Add(new IntersectionEvent { overlap = true, OverlapA = r, OverlapB = new Interval(b0, b1), ParameterA = r.T0, ParameterB = b0, PointA = p0 });
             }
             foreach (double t in points)
             {
                 double tb = paramB(t);
-                events.Add(new IntersectionEvent { ParameterA = t, ParameterB = tb, PointA = curveA.PointAt(t), PointB = curveB.PointAt(tb) });
+                events.Add(new IntersectionEvent { ParameterA = t, ParameterB = tb, PointA = curveA.PointAt(t) });
             }
             return new CurveIntersections(events.OrderBy(e => e.ParameterA).ToList());
         }
@@ -260,7 +259,8 @@ namespace Rhino.Geometry
                 pts.Add(q);
             }
             if (onFace) return new[] { curve.DuplicateCurve() };
-            return new[] { Curve.CreateInterpolatedCurve(pts, 3) };
+            Curve pulled = Curve.CreateInterpolatedCurve(pts, 3);
+            return pulled == null || pulled.GetLength() <= tolerance ? new Curve[0] : new[] { pulled };
         }
     }
 
