@@ -16,6 +16,8 @@ namespace Rhino.Geometry
         public ArchivableDictionary UserDictionary { get { return m_userDictionary ?? (m_userDictionary = new ArchivableDictionary()); } }
 
         // gives target a duplicate of each user data (new instance + OnDuplicate) and a copy of the user dictionary
+        internal void ClearUserData() { m_userData = null; m_userDictionary = null; }
+
         internal void CopyUserDataTo(CommonObject target)
         {
             target.m_userData = null;

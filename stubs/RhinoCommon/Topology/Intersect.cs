@@ -75,7 +75,9 @@ namespace Rhino.Geometry.Intersect
             List<double> extra = brep.Vertices.Select(v => { double t; curve.ClosestPoint(v.Location, out t); return t; }).ToList();
             List<Interval> runs; List<double> points;
             Sweep.Run(curve.Domain, SampleCount(curve), extra, dist, (a, b) => curve.PointAt(a).DistanceTo(curve.PointAt(b)), tolerance, tolerance, out runs, out points);
+            // overlap curves are new geometry: they carry none of the input curve's user data
             overlapCurves = runs.Select(r => curve.Trim(r)).Where(c => c != null).ToArray();
+            foreach (Curve c in overlapCurves) c.ClearUserData();
             intersectionPoints = points.Select(t => curve.PointAt(t)).ToArray();
             return true;
         }

@@ -94,7 +94,7 @@ namespace Quarelin.Preprocessing.GUI
             // LoadFactor
             int flag_st = 0;
             // Compute scale_fac (loadcase factor * user factor)
-            LDCurve LDC = structuralAnalysis.Analysis.LDC;
+            LDCurve LDC = structuralAnalysis.Analysis.get_LDC();
 
             if (structuralAnalysis.Analysis is AnalysisLinear)
             {
