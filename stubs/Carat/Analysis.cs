@@ -128,8 +128,8 @@ namespace CaratStandIn
         void SetProp(Patch pa)
         {
             string pr = pa.Prop, type = pr.Substring(pr.IndexOf(':') + 1).Trim().Split(' ', '\n')[0];
-            pa.E = Mat(pr, "EMOD|E|YOUNG", 0);
-            pa.Pr = Mat(pr, "NUE|NU|POISSON", 0);
+            pa.E = Mat(pr, "EMOD|EMOD1", 0);
+            pa.Pr = Mat(pr, "NUE|NUE12", 0);
             pa.T = P.Num(pr, "THICKNESS", 0);
             double h = P.Num(pr, "HEIGHT", 0), w = P.Num(pr, "WIDTH", 0), d = P.Num(pr, "DIAMETER", 0);
             pa.A = P.Num(pr, "AREA", h * w + Math.PI * d * d / 4);

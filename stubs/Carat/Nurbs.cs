@@ -1,4 +1,4 @@
-// Carat++ stand-in: patches, their refinement (through the Rhino stand-in's NurbsCurve) and basis functions.
+// Carat++ stand-in: patches, their refinement (through the Rhino stand-in's NurbsSurface/NurbsCurve) and basis functions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,32 +17,9 @@ namespace CaratStandIn
         public double E, Pr, T, A, Iy, Iz, It, S1, S2, N11, N22, N12;
         public List<double[]> Axes = new List<double[]>();
 
-        // Rhino-form knots (no end knots) of a full knot vector and back
+        // Rhino-form knots (no end knots) of a full knot vector, and the full vector of Rhino-form knots
         static double[] Rhino(double[] k) { return k.Skip(1).Take(k.Length - 2).ToArray(); }
-        static double[] Full(NurbsCurve c)
-        {
-            List<double> k = Enumerable.Range(0, c.Knots.Count).Select(i => c.Knots[i]).ToList();
-            k.Insert(0, k[0]);
-            k.Add(k[k.Count - 1]);
-            return k.ToArray();
-        }
-        static NurbsCurve Curve(int deg, double[] rhinoKnots, IList<double[]> pts)
-        {
-            NurbsCurve c = new NurbsCurve(3, true, deg + 1, pts.Count);
-            for (int i = 0; i < rhinoKnots.Length; i++) { c.Knots[i] = rhinoKnots[i]; }
-            for (int i = 0; i < pts.Count; i++)
-            {
-                c.Points.SetPoint(i, new Point3d(pts[i][0], pts[i][1], pts[i][2]));
-                c.Points.SetWeight(i, pts[i][3]);
-            }
-            return c;
-        }
-        static double[][] Pts(NurbsCurve c)
-        {
-            return Enumerable.Range(0, c.Points.Count).Select(i => { ControlPoint p = c.Points[i]; return new[] { p.Location.X, p.Location.Y, p.Location.Z, p.Weight }; }).ToArray();
-        }
-        static void Elevate(List<NurbsCurve> cs, int deg) { if (deg > cs[0].Degree) { foreach (NurbsCurve c in cs) { c.IncreaseDegree(deg); } } }
-        static void Insert(List<NurbsCurve> cs, List<double> ks) { foreach (NurbsCurve c in cs) { foreach (double k in ks) { c.Knots.InsertKnot(k); } } }
+        static double[] Full(IList<double> k) { return new[] { k[0] }.Concat(k).Concat(new[] { k[k.Count - 1] }).ToArray(); }
 
         // knots the plug-in inserts: every span split into n (INSERT_TYPE 0)
         static List<double> SubDiv(IEnumerable<double[]> spans, int n)
@@ -80,17 +57,22 @@ namespace CaratStandIn
             return ks;
         }
 
-        // refine the input patch as the plug-in's RefineGeometry does (rows in u, columns in v)
+        // refine the input patch as the plug-in's RefineGeometry does (same calls, same order, same knot placement)
         public void Refine(int p, int q, double[] u, double[] v, List<double[]> pts, int nu, string rf)
         {
             int pd = (int)P_(rf, "PDEG", p), qd = (int)P_(rf, "QDEG", q), type = (int)P_(rf, "INSERT_TYPE", 0);
             if (!Is2D)
             {
-                List<NurbsCurve> c = new List<NurbsCurve> { Curve(p, Rhino(u), pts) };
-                Elevate(c, pd);
-                Insert(c, type == 1 ? EleSize(Enumerable.Range(0, c[0].Knots.Count).Select(i => c[0].Knots[i]).ToList(), c[0].Domain.Length, P_(rf, "ELE_SIZE_U", 0), Length(c[0]))
-                    : SubDiv(Enumerable.Range(0, c[0].SpanCount).Select(i => new[] { c[0].SpanDomain(i).Min, c[0].SpanDomain(i).Max }), (int)P_(rf, "SUBDIV_U", 0)));
-                Set(c[0].Degree, 0, Full(c[0]), null, Pts(c[0]), c[0].Points.Count, 1);
+                double[] rk = Rhino(u);
+                NurbsCurve c = new NurbsCurve(3, true, p + 1, pts.Count);
+                for (int i = 0; i < rk.Length; i++) { c.Knots[i] = rk[i]; }
+                for (int i = 0; i < pts.Count; i++) { c.Points.SetPoint(i, new Point3d(pts[i][0], pts[i][1], pts[i][2])); c.Points.SetWeight(i, pts[i][3]); }
+                if (pd > p) { c.IncreaseDegree(pd); }
+                List<double> ck = Enumerable.Range(0, c.Knots.Count).Select(i => c.Knots[i]).ToList();
+                foreach (double k in type == 1 ? EleSize(ck, c.Domain.Length, P_(rf, "ELE_SIZE_U", 0), Length(c))
+                    : SubDiv(Enumerable.Range(0, c.SpanCount).Select(i => new[] { c.SpanDomain(i).Min, c.SpanDomain(i).Max }), (int)P_(rf, "SUBDIV_U", 0))) { c.Knots.InsertKnot(k); }
+                Set(c.Degree, 0, Full(Enumerable.Range(0, c.Knots.Count).Select(i => c.Knots[i]).ToList()), null,
+                    Enumerable.Range(0, c.Points.Count).Select(i => { ControlPoint cp = c.Points[i]; return new[] { cp.Location.X, cp.Location.Y, cp.Location.Z, cp.Weight }; }).ToArray(), c.Points.Count, 1);
                 return;
             }
             int nv = pts.Count / nu;
@@ -134,8 +116,7 @@ namespace CaratStandIn
                 }
             }
             int cu = sf.Points.CountU, cv = sf.Points.CountV;
-            Func<NurbsSurfaceKnotList, double[]> full = kl => new[] { kl[0] }.Concat(kl).Concat(new[] { kl[kl.Count - 1] }).ToArray();
-            Set(sf.Degree(0), sf.Degree(1), full(sf.KnotsU), full(sf.KnotsV), Enumerable.Range(0, cu * cv).Select(k => { ControlPoint c = sf.Points.GetControlPoint(k % cu, k / cu); return new[] { c.Location.X, c.Location.Y, c.Location.Z, c.Weight }; }).ToArray(), cu, cv);
+            Set(sf.Degree(0), sf.Degree(1), Full(sf.KnotsU.ToList()), Full(sf.KnotsV.ToList()), Enumerable.Range(0, cu * cv).Select(k => { ControlPoint c = sf.Points.GetControlPoint(k % cu, k / cu); return new[] { c.Location.X, c.Location.Y, c.Location.Z, c.Weight }; }).ToArray(), cu, cv);
         }
         static double P_(string rf, string key, double def) { return rf == null ? def : CaratStandIn.P.Num(rf, key, def); }
 

@@ -3,9 +3,9 @@
 // and computes a linear surrogate on the refined control nets; every number it writes follows from the input:
 // - Refinement: every NURBS_2D/NURBS_1D patch that has a DE-EL line is refined as the plug-in refines it (DE-REFINEMENT
 //   line of that DE-EL: degree elevation to PDEG/QDEG, then knot insertion by SUBDIV (INSERT_TYPE=0, every span split)
-//   or ELE_SIZE (INSERT_TYPE=1, element size against the edge length)), with the Rhino stand-in's NurbsCurve
-//   IncreaseDegree and Knots.InsertKnot applied to the rows and columns of the net. Nodes are the refined control
-//   points, numbered 1..N in DE-EL order, v-outer/u-inner. Periodic patches are not supported.
+//   or ELE_SIZE (INSERT_TYPE=1, element size against the edge length)), with the same calls in the same order on the
+//   Rhino stand-in's NurbsSurface/NurbsCurve (IncreaseDegreeU/V, KnotsU/V.InsertKnot, PointAt, ...). Nodes are the refined
+//   control points, numbered 1..N in DE-EL order, v-outer/u-inner. Periodic patches are not supported.
 // - Stiffness: a spring net on the control net (neighbours in u and v; a cell of the net gives each of its edges
 //   k = S * (half the cell width across) / (edge length); a curve gives k = S / (segment length)). The springs act
 //   alike in x, y and z (force density), so each direction is solved on its own. S is prestress x thickness
@@ -23,8 +23,9 @@
 //   K u - f at held nodes (they balance the load). A free part that is loaded but not held in a direction is rejected.
 // - Load case 0 is the unloaded reference (u = 0, forces = prestress). STA_GEO_LIN: one load case per LD-COM in COMPCASE.
 //   STA_GEO_NONLIN: load case s = 1..NUM_STEP is the linear solution of the lowest LD-COM scaled by the LD-CURVE at time s
-//   (a load's own LD-CURVE, else LD-CURVE 1). FORMFINDING: step s = 1..FORMFINDING_STEP moves the free nodes to the
-//   equilibrium of the spring (force density) net rebuilt on the form of step s-1, supported nodes kept.
+//   (a load's own LD-CURVE, else LD-CURVE 1; without LD-CURVE blocks s/NUM_STEP). FORMFINDING: step s = 1..FORMFINDING_STEP
+//   moves the free nodes to the equilibrium of the spring (force density) net rebuilt on the form of step s-1 under the
+//   loads of the lowest LD-COM, supported nodes kept; its forces are the prestress.
 //   Other analysis types are rejected in out.err.
 // - Gauss points: (p+1)(q+1) per non-empty knot span (p+1 on curves). At each: displacement from the field; Green strain
 //   of the membrane (curves: of the axis) in the local frame e1 = a1/|a1|, e2 = n x e1; forces n = n0 + E t/(1-nu^2) C eps

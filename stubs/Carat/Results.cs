@@ -14,7 +14,7 @@ namespace CaratStandIn
         Case Solve(int com, double[][] pos, Func<int, double> fac, int id, bool ff)
         {
             List<Dictionary<int, double>> K = Enumerable.Range(0, ng).Select(i => new Dictionary<int, double>()).ToList();
-            Action<int, int, int, int, double> spring = (pa0, a, b, dummy, k) =>
+            Action<int, int, int, double> spring = (pa0, a, b, k) =>
             {
                 int ga = grp[pa0 + a], gb = grp[pa0 + b];
                 if (ga == gb || !(k > 0)) { return; }
@@ -30,11 +30,11 @@ namespace CaratStandIn
                     for (int i = 0; i < pa.Nu - 1; i++)
                     {
                         int a = i + pa.Nu * j, b = a + 1, c = a + pa.Nu, e = c + 1;
-                        if (!pa.Is2D) { double l = d(a, b); if (l > tol) { spring(pa.First, a, b, 0, pa.S1 / l); } continue; }
+                        if (!pa.Is2D) { double l = d(a, b); if (l > tol) { spring(pa.First, a, b, pa.S1 / l); } continue; }
                         double hu = 0.5 * (d(a, b) + d(c, e)), hv = 0.5 * (d(a, c) + d(b, e));
                         if (hu <= tol || hv <= tol) { continue; }
-                        spring(pa.First, a, b, 0, pa.S1 * 0.5 * hv / hu); spring(pa.First, c, e, 0, pa.S1 * 0.5 * hv / hu);
-                        spring(pa.First, a, c, 0, pa.S2 * 0.5 * hu / hv); spring(pa.First, b, e, 0, pa.S2 * 0.5 * hu / hv);
+                        spring(pa.First, a, b, pa.S1 * 0.5 * hv / hu); spring(pa.First, c, e, pa.S1 * 0.5 * hv / hu);
+                        spring(pa.First, a, c, pa.S2 * 0.5 * hu / hv); spring(pa.First, b, e, pa.S2 * 0.5 * hu / hv);
                     }
                 }
             }
