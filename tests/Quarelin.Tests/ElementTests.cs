@@ -154,6 +154,13 @@ namespace Quarelin.Tests
             Assert.Same(input.Geometry, shell.Geometry);
             Assert.Same(Out<StructuralElement2DShell>(reference, 0).Geometry, shell.Ref_Geometry);
             Assert.Null(input.Ref_Geometry);
+
+            var twoFaces = WireSurface(Add<GHShell>((0, Brep.MergeBreps(new[] { Rectangle(10, 5), Rectangle(10, 5, 3) }, 0.001))), 3);
+            var mismatch = Add<GHReferenceGeometry>();
+            Wire(deformed, 0, mismatch, 0); Wire(twoFaces, 0, mismatch, 1);
+            Solve();
+            Assert.Contains("Number of Faces does not match!", Errors(mismatch));
+            Assert.Empty(Out(mismatch, 0));
         }
     }
 }

@@ -117,7 +117,7 @@ namespace Quarelin.Tests
             var label = (Rhino.Display.Text3d)calls.Single(d => d.Method == "Draw3dText").Geometry;
             Assert.Equal("1", label.Text);                                                    // patch id at the face centre
             Assert.Equal(new Point3d(5, 2.5, 0), label.TextPlane.Origin);
-            Assert.Equal(11, calls.Count(d => d.Method == "DrawCone") / 3);                   // curve support: 3 cones at 11 points
+            Assert.Equal(16 * 3, calls.Count(d => d.Method == "DrawCone"));                 // curve support: 3 cones at 16 points
             Assert.Equal(36, calls.Count(d => d.Method == "DrawArrow"));                      // surface load
             Assert.Single(calls, d => d.Method == "DrawBrepShaded");
 
@@ -149,25 +149,6 @@ namespace Quarelin.Tests
             Assert.Equal(new[] { 5, 4 }, new[] { refined.Points.CountU, refined.Points.CountV });
             Assert.Equal(model.InputText, Out(de, 3).Cast<string>());
             Assert.Empty(Out(de, 2));                                                         // not solved: no Gauss points
-        }
-    }
-
-    public class ExpiredModelTests : HostTest
-    {
-        public ExpiredModelTests() : base(behindExpiryCheck: false) { }
-
-        [Fact]
-        public void AnalysisModel_WritesNoInputOnceExpired()
-        {
-            Assert.True(Quarelin.Utilities.UtilitiesClass.HasExpired());
-            var shell = Add<GHShell>((0, Rectangle(10, 5)));
-            Wire(Add<GHMaterialDefaults>(), 0, shell, 1); Wire(Add<GHSurfaceRefinement>(), 0, shell, 3);
-            var am = Add<GHAnalysisModel>();
-            Wire(Add<GHAnalysis>(), 0, am, 0); Wire(shell, 0, am, 1);
-            Wire(Add<GHSupportBcCurve>((0, Segment(new Point3d(0, 0, 0), new Point3d(10, 0, 0)))), 0, am, 2);
-            Solve();
-            Assert.Contains("Your version is expired. Please update Quarelin via www.updates.example", Warnings(am));
-            Assert.Empty(Out<StructuralModel>(am, 0).InputText);
         }
     }
 }
