@@ -17,7 +17,7 @@ namespace Quarelin.Tests
         List<double> Values(int lc, string name, int k) { return GpResults(lc, name).Select(r => r[k]).ToList(); }
 
         /// <summary>The vertex colours of a mesh (the stand-in keeps them in an internal list).</summary>
-        static List<int> Colours(Mesh m) { return ((List<Color>)typeof(Rhino.Geometry.Collections.MeshVertexColorList).GetField("C", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m.VertexColors)).Select(c => c.ToArgb()).ToList(); }
+        static List<int> Colours(Mesh m) { return Enumerable.Range(0, m.VertexColors.Count).Select(i => m.VertexColors[i].ToArgb()).ToList(); }
 
         static double Length(Line l) { return l.From.DistanceTo(l.To); }
 

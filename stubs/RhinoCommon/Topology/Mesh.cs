@@ -170,5 +170,7 @@ namespace Rhino.Geometry.Collections
         internal readonly List<Color> C = new List<Color>();
         public bool Add(Color color) { C.Add(color); return true; }
         public void Clear() { C.Clear(); }
+        public int Count { get { return C.Count; } }
+        public Color this[int index] { get { return C[index]; } }
     }
 }
