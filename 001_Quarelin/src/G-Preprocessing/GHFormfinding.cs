@@ -157,7 +157,11 @@ namespace Quarelin.Preprocessing
                         valueList.ListItems[1].Selected = false;
                         valueList.ListItems[2].Selected = false;
 
-                        valueList.ExpireSolution(true);
+                        var doc = OnPingDocument();
+                        if (doc != null)
+                        {
+                            doc.ScheduleSolution(1, d => valueList.ExpireSolution(false));
+                        }
                     }
                 }       
             }

@@ -14,6 +14,9 @@ namespace Grasshopper.Kernel
         private readonly List<IGH_DocumentObject> m_objects = new List<IGH_DocumentObject>();
         private bool m_solving;
         private bool m_scheduled;
+        private readonly List<GH_ScheduleDelegate> m_callbacks = new List<GH_ScheduleDelegate>();
+
+        public delegate void GH_ScheduleDelegate(GH_Document doc);
 
         /// <summary>A new document becomes the one on the active canvas.</summary>
         public GH_Document() { Instances.ActiveCanvas.Document = this; }
@@ -46,11 +49,22 @@ namespace Grasshopper.Kernel
                 do
                 {
                     m_scheduled = false;
+                    var callbacks = m_callbacks.ToList();
+                    m_callbacks.Clear();
+                    foreach (var callback in callbacks) callback(this);
                     foreach (var obj in m_objects.OfType<GH_DocumentObject>().ToList()) Solve(obj);
                 }
                 while (m_scheduled && ++pass < 10);
             }
             finally { m_solving = false; m_scheduled = false; }
+        }
+
+        /// <summary>Runs the callback when the running solution is over (at once if none runs), then solves again; the delay is not kept.</summary>
+        public void ScheduleSolution(int delay, GH_ScheduleDelegate callback)
+        {
+            m_callbacks.Add(callback);
+            if (m_solving) m_scheduled = true;
+            else NewSolution(false);
         }
 
         private static void Solve(GH_DocumentObject obj)
