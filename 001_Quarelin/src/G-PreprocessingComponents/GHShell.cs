@@ -111,7 +111,7 @@ namespace Quarelin.PreprocessingComponents
                         {
                             // periodic needs to be set at refinement
                             periodicNurbs = true;
-                            tmpRefinement = new RefinementSurface(refinement.PDeg, refinement.QDeg, refinement.KnotSubDivU, 1, (int)refinement.KnotInsertType, 1.0, 0);
+                            tmpRefinement = new RefinementSurface(refinement.PDeg, refinement.QDeg, nurbsSurface.IsPeriodic(0) ? 1 : refinement.KnotSubDivU, 1, (int)refinement.KnotInsertType, 1.0, 0);
                             if (refinement.KnotSubDivV > 1)
                             {
                                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Kiwi!3d cannot refine periodic surfaces. Refinement.V is set to 1!");
