@@ -1,6 +1,7 @@
 using Rhino.Geometry;
 
 using System;
+using System.Globalization;
 using Rhino.Display;
 
 using System.Collections.Generic;
@@ -59,11 +60,11 @@ namespace Quarelin.Postprocessing
 
             if (Temp.Count == 5)
             {
-                UV = new double[] { Convert.ToDouble(Temp[3]), Convert.ToDouble(Temp[4]) };
+                UV = new double[] { Convert.ToDouble(Temp[3], CultureInfo.InvariantCulture), Convert.ToDouble(Temp[4], CultureInfo.InvariantCulture) };
             }
             else
             {
-                UV = new double[] { Convert.ToDouble(Temp[3]) };
+                UV = new double[] { Convert.ToDouble(Temp[3], CultureInfo.InvariantCulture) };
             }
 
             isSupport = false;
