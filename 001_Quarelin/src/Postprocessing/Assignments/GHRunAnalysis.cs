@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Resources;
 using System.Linq;
@@ -287,12 +288,12 @@ namespace Quarelin.Preprocessing
                     if (LoadDataBase)
                     {
                         LoadResults(ref model);
-                        StoreModel.isUpdated = true; //activates display interface
+                        if (StoreModel != null) { StoreModel.isUpdated = true; } //activates display interface
                     }
                     
                     //Add Error Report
                     callOnCanvas = true;
-                    StoreModel.IsSolved = false;
+                    if (StoreModel != null) { StoreModel.IsSolved = true; }
                     ExpireSolution(true);
                 }
             }
@@ -1071,7 +1072,7 @@ namespace Quarelin.Preprocessing
                             List<string> lineparts = line.Split(' ').ToList();
                             lineparts.RemoveAll(string.IsNullOrEmpty);
                             ID_CP = Convert.ToInt32(lineparts[1]);
-                            Point3d pos = new Point3d(Convert.ToDouble(lineparts[3]), Convert.ToDouble(lineparts[5]), Convert.ToDouble(lineparts[7]));
+                            Point3d pos = new Point3d(Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[5], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[7], CultureInfo.InvariantCulture));
 
                             CpId2Coord_dict[ID_CP] = pos;
                             line = reader.ReadLine();
@@ -1228,12 +1229,12 @@ namespace Quarelin.Preprocessing
             //fix for carat file reading
             if(lineparts.Count > 9 && node_ID == 0) {
 
-                cp = new Point3d(Convert.ToDouble(lineparts[3]), Convert.ToDouble(lineparts[5]), Convert.ToDouble(lineparts[7]));
-                weight = Convert.ToDouble(lineparts[9]);
+                cp = new Point3d(Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[5], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[7], CultureInfo.InvariantCulture));
+                weight = Convert.ToDouble(lineparts[9], CultureInfo.InvariantCulture);
             } else
             {
                 cp = new Point3d();
-                weight = Convert.ToDouble(lineparts[3]);
+                weight = Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture);
             }
 
             return node_ID;
@@ -1261,7 +1262,7 @@ namespace Quarelin.Preprocessing
 
                 for (int j = 0; j < knots.Count; j++)
                 {
-                    KnotVector.Add(Convert.ToDouble(knots[j]));
+                    KnotVector.Add(Convert.ToDouble(knots[j], CultureInfo.InvariantCulture));
                 }
             }
             return KnotVector;
@@ -1446,7 +1447,7 @@ namespace Quarelin.Preprocessing
                                                 throw new Exception("Result String has a wrong line format");
                                             }
                                             if (lineparts[1].Contains("#")) { lineparts[1] = "1000000"; }; //Carat
-                                            result = new double[] { Convert.ToDouble(lineparts[1]) };
+                                            result = new double[] { Convert.ToDouble(lineparts[1], CultureInfo.InvariantCulture) };
 
                                         }
                                         else //Vectors
@@ -1466,21 +1467,21 @@ namespace Quarelin.Preprocessing
                                                 double m12 = 0.0;
                                                 try
                                                 {
-                                                    m1 = Convert.ToDouble(lineparts[1]);
+                                                    m1 = Convert.ToDouble(lineparts[1], CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
                                                 }
                                                 try
                                                 {
-                                                    m2 = Convert.ToDouble(lineparts[2]);
+                                                    m2 = Convert.ToDouble(lineparts[2], CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
                                                 }
                                                 try
                                                 {
-                                                    m12 = Convert.ToDouble(lineparts[3]);
+                                                    m12 = Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -1489,7 +1490,7 @@ namespace Quarelin.Preprocessing
                                                 double m3 = 0.0;
                                                 if (lineparts.Count == 5)
                                                 {
-                                                    m3 = Convert.ToDouble(lineparts[4]);
+                                                    m3 = Convert.ToDouble(lineparts[4], CultureInfo.InvariantCulture);
                                                 }
 
 
@@ -1505,12 +1506,12 @@ namespace Quarelin.Preprocessing
                                                 if (lineparts[3].Contains("#")) { lineparts[3] = "1000000"; }; //Carat
                                                 if (lineparts.Count == 5)
                                                 {
-                                                    result = new double[] { Convert.ToDouble(lineparts[1]), Convert.ToDouble(lineparts[2]), Convert.ToDouble(lineparts[3]), Convert.ToDouble(lineparts[4]) };
+                                                    result = new double[] { Convert.ToDouble(lineparts[1], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[2], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[4], CultureInfo.InvariantCulture) };
 
                                                 }
                                                 else
                                                 {
-                                                    result = new double[] { Convert.ToDouble(lineparts[1]), Convert.ToDouble(lineparts[2]), Convert.ToDouble(lineparts[3]) };
+                                                    result = new double[] { Convert.ToDouble(lineparts[1], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[2], CultureInfo.InvariantCulture), Convert.ToDouble(lineparts[3], CultureInfo.InvariantCulture) };
 
                                                 }
 
