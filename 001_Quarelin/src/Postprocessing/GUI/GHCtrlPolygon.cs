@@ -78,7 +78,7 @@ namespace Quarelin.Postprocessing.GUI
             {
                 if (g is Brep || g is Surface)
                 {
-                    foreach (var face in (g as Brep).Faces)
+                    foreach (var face in (g is Brep ? (Brep)g : ((Surface)g).ToBrep()).Faces)
                     {
                         var NurbsStructure = face.UnderlyingSurface().ToNurbsSurface().Points;
                         List<Curve> _crvs = new List<Curve>();
