@@ -364,7 +364,7 @@ namespace Quarelin.Postprocessing.GUI {
                     List<double> ResVals = ResList[i];
 
                     double valrange = 1;
-                    if (max != min && max!= 0 && min!=0 && Math.Abs(max - min) > 0.00001) {
+                    if (max != min && Math.Abs(max - min) > 0.00001) {
                         valrange = max - min;
                         foreach (double rs in ResVals) {
                         
