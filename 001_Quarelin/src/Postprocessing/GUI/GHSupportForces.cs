@@ -292,7 +292,7 @@ namespace Quarelin.Postprocessing.GUI
                                         SFVectorList.Add(supportForceVector);
                                         Surface surface = (element2DFace.Geometry as BrepFace).UnderlyingSurface();
                                         if (AM.IsDeformed)
-                                            surface = (element2DFace.DeformedGeometry as Brep).Faces[0].UnderlyingSurface();
+                                            surface = deformedBrep.Faces[0].UnderlyingSurface();
                                         SFLocList.Add(surface.PointAt(GP.getLocation().X, GP.getLocation().Y));
                                         SFList.Add(supportForceVector * scaleFactor);
                                         SFLocationList.Add(surface.PointAt(GP.getLocation().X, GP.getLocation().Y));
