@@ -142,11 +142,14 @@ namespace Quarelin.Preprocessing
                         }
                     }
                     // Add NurbsSurfaces for Draw Prestress Direction
-                    previewSurfaces.Add(surf.ToNurbsSurface());
-                    previewProjectionTypes.Add(protype);
-                    previewADirections.Add(Adir);
-                    previewBDirections.Add(Bdir);
-                    previewRefinements.Add(kns);
+                    if (ns != null)
+                    {
+                        previewSurfaces.Add(ns);
+                        previewProjectionTypes.Add(protype);
+                        previewADirections.Add(Adir);
+                        previewBDirections.Add(Bdir);
+                        previewRefinements.Add(kns);
+                    }
                 }
                 structMembranes.Add(new StructuralElement2DMembrane(breep, elmat, th, Pn1, Pn2, Pn12, Adir, Bdir, kns, CF, protype, isFormfinding, null));
                 kns.KnotSubDivU = refineU;
