@@ -1964,7 +1964,7 @@ namespace Quarelin.PreprocessingComponents
                             var faceIndices = curTrimSrf.Edges[ci.Index].AdjacentFaces();
                             var joinedSrf = curTrimSrf.Faces[faceIndices[0]].UnderlyingSurface();
                             structSrf = joinedSrf;
-                            this_u = s; this_v = t;
+                            joinedSrf.ClosestPoint(pointLoad.Point, out this_u, out this_v);
                         }
                         else
                         {
@@ -2055,13 +2055,15 @@ namespace Quarelin.PreprocessingComponents
 
                     Surface structSrf = null;
                     double this_u; double this_v;
+                    var faceIndex = ci.Index;
                     if (ci.ComponentIndexType == ComponentIndexType.BrepEdge)
                     {
                         var faceIndices = curTrimSrf.Edges[ci.Index].AdjacentFaces();
 
+                        faceIndex = faceIndices[0];
                         var joinedSrf = curTrimSrf.Faces[faceIndices[0]].UnderlyingSurface();
                         structSrf = joinedSrf;
-                        this_u = s; this_v = t;
+                        joinedSrf.ClosestPoint(dispLoad.Point, out this_u, out this_v);
                     }
                     else
                     {
@@ -2083,7 +2085,7 @@ namespace Quarelin.PreprocessingComponents
                         if (dispLoad.CouplingIDs.Contains(userData.myElementDataSurface.GroupID))
                         {
                             var divPointCheckResult = false;
-                            if (curTrimSrf.Faces[ci.Index].IsSurface)
+                            if (curTrimSrf.Faces[faceIndex].IsSurface)
                             {
                                 foreach (var ptInstance in curTrimSrf.Vertices)
                                 {
@@ -2094,7 +2096,7 @@ namespace Quarelin.PreprocessingComponents
                                         var foundPara_0 = false;
                                         var foundPara_1 = false;
 
-                                        var Par0Dom = curTrimSrf.Faces[ci.Index].UnderlyingSurface().Domain(0);
+                                        var Par0Dom = curTrimSrf.Faces[faceIndex].UnderlyingSurface().Domain(0);
                                         if (this_u == Par0Dom.T0)
                                         {
                                             isPara_0 = 0.0;
@@ -2106,7 +2108,7 @@ namespace Quarelin.PreprocessingComponents
                                             foundPara_0 = true;
                                         }
 
-                                        var Par1Dom = curTrimSrf.Faces[ci.Index].UnderlyingSurface().Domain(1);
+                                        var Par1Dom = curTrimSrf.Faces[faceIndex].UnderlyingSurface().Domain(1);
                                         if (this_v == Par1Dom.T0)
                                         {
                                             isPara_1 = 0.0;
@@ -2123,6 +2125,7 @@ namespace Quarelin.PreprocessingComponents
                                             var dispDirection = dispLoad.Vector;
                                             userData.myElementDataSurface.addVertexDisplacement(
                                                 isPara_0, isPara_1, dispDirection.X, dispDirection.Y, dispDirection.Z, true);
+                                            divPointCheckResult = true;
 
                                             //if load is curvature controlled, assign the male id, you get back, and assign curve to global  ld curve list
                                             // but only if a non linear analysis is berformed           
