@@ -228,7 +228,7 @@ namespace Quarelin.Postprocessing.GUI
                                         }
                                         if (N1 < N2)
                                         {
-                                            angle += (Math.PI / 2) * Math.Sign(N12);
+                                            angle += (Math.PI / 2) * (N12 < 0 ? -1 : 1);
                                         }
                                         Vector3d v = new Vector3d(vector[0]);
                                         v.Rotate(angle, Vector3d.CrossProduct(vector[0], vector[1]));
@@ -253,7 +253,7 @@ namespace Quarelin.Postprocessing.GUI
                                         }
                                         if (N1 < N2)
                                         {
-                                            angle += (Math.PI / 2) * Math.Sign(N12);
+                                            angle += (Math.PI / 2) * (N12 < 0 ? -1 : 1);
                                         }
                                         Vector3d v = new Vector3d(vector[0]);
                                         v.Rotate(Math.PI / 2, Vector3d.CrossProduct(vector[0], vector[1]));
