@@ -76,8 +76,8 @@ namespace Quarelin.Preprocessing
             Vector3d initialAxisEnd = new Vector3d();
             DA.GetData(5, ref initialAxisEnd);
 
-            var axis = new List<SectionAxis>();
-            DA.GetDataList(6, axis);
+            var axisInput = new List<SectionAxis>();
+            DA.GetDataList(6, axisInput);
 
             var couplingfeat = new CouplingFeatures();
             if (!DA.GetData(7, ref couplingfeat))
@@ -109,6 +109,7 @@ namespace Quarelin.Preprocessing
                 Vector3d importAxisStart = new Vector3d();
                 Vector3d importAxisEnd = new Vector3d();
                 List<SectionAxis> rotAxisCopy;
+                var axis = new List<SectionAxis>(axisInput);
                 if (initialAxisStart.Length < 1e-14)
                 {
                     var found = false;
