@@ -111,6 +111,7 @@ namespace Quarelin.Preprocessing.GUI
                 else
                 {
                     // Search datapoints bevor and after given step and interpolate linear
+                    timeStep_fac = 1.0;
                     int m_st = 1;
                     for (m_st = 1; m_st < LDC.TimeList.Count; ++m_st)
                     {
@@ -205,6 +206,7 @@ namespace Quarelin.Preprocessing.GUI
                         else
                         {
                             // Search datapoints bevor and after given step and interpolate linear
+                            scale_LDC = 1.0;
                             int m = 1;
                             for (m = 1; m < load.LDCurve.TimeList.Count; ++m)
                             {
@@ -279,6 +281,7 @@ namespace Quarelin.Preprocessing.GUI
                         else
                         {
                             // Search datapoints bevor and after given step and interpolate linear
+                            scale_LDC = 1.0;
                             int m = 1;
                             for (m = 1; m < displacement.LDCurve.TimeList.Count; ++m)
                             {
