@@ -80,7 +80,7 @@ namespace Quarelin.Preprocessing.GUI
                     }
                     else if (refGeom is NurbsSurface)
                     {
-                        newElement.addReferenceGeometry(refGeom as NurbsSurface);
+                        newElement.addReferenceGeometry((refGeom as NurbsSurface).ToBrep());
                     }
 
                     DA.SetData(0, newElement);
@@ -89,7 +89,7 @@ namespace Quarelin.Preprocessing.GUI
                 {
                     StructuralElement2DMembrane newElement = new StructuralElement2DMembrane(element as StructuralElement2DMembrane);
 
-                    newElement.addReferenceGeometry(refGeom as Brep);
+                    newElement.addReferenceGeometry(refGeom is NurbsSurface ? (refGeom as NurbsSurface).ToBrep() : refGeom as Brep);
 
                     DA.SetData(0, newElement);
                 }
