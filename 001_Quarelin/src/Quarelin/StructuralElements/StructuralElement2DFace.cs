@@ -218,6 +218,7 @@ namespace Quarelin.StructuralElements
             Direction1 = FaceElement.Direction1;
             Direction2 = FaceElement.Direction2;
             ProjectionType = FaceElement.ProjectionType;
+            Is_Fofi = FaceElement.Is_Fofi;
         }
         public override bool AddUserData() {
             try {
