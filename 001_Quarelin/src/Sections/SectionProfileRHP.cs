@@ -18,7 +18,7 @@ namespace Quarelin.Sections
         public List<string> SectionExist() { return kl(); }
         public override List<double> SectionValues()
         {
-            return new List<double>() { Area, Iy, Iz, It, Wy, Wz };
+            return new List<double>() { Area, Iy, Iz, It, Wy, Wz, Az, Ay };
         }
     }
 }
