@@ -101,10 +101,10 @@ namespace Quarelin.Sections
 
                 It = 2 * Math.Pow(a, 2) * Math.Pow(b, 2) * s * s / (a * s + b * s);
 
-                Wy = width * Math.Pow(height, 2) / 6 - b1 * Math.Pow(h1, 2) / 6;
+                Wy = Iy / (height / 2);
 
 
-                Wz = height * Math.Pow(width, 2) / 6 - h1 * Math.Pow(b1, 2) / 6;
+                Wz = Iz / (width / 2);
 
 
                 List<double> box_values_2 = new List<double>
