@@ -160,6 +160,7 @@ namespace TeDaSharp.Analyses
                             }
                             else // if is curve
                             {
+                                exitLoop = false;
                                 for (int l = 0; l < ListDesignBrepEles.Count; l++)
                                 {
                                     if (ListDesignBrepEles[l] is Curve)
@@ -218,7 +219,7 @@ namespace TeDaSharp.Analyses
             {
                 UserDataSurface usd = (active2dElements[i] as Brep).Faces[0].UnderlyingSurface().UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
                 if (usd == null)
-                    break;
+                    continue;
                 foreach (var vert in usd.myElementDataSurface.verticeConnects)
                 {
                     if (vert.master_id != -1) // check for user defined master tag
@@ -228,7 +229,7 @@ namespace TeDaSharp.Analyses
                         {
                             UserDataSurface usd2 = (active2dElements[j] as Brep).Faces[0].UnderlyingSurface().UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
                             if (usd2 == null)
-                                break;
+                                continue;
                             foreach (var vert2 in usd2.myElementDataSurface.verticeConnects)
                             {
                                 if (vert2.slave_id == vert.master_id)
@@ -245,7 +246,7 @@ namespace TeDaSharp.Analyses
                             {
                                 UserDataCurve usd2 = (active1dElements[j] as Curve).UserData.Find(typeof(UserDataCurve)) as UserDataCurve;
                                 if (usd2 == null)
-                                    break;
+                                    continue;
                                 foreach (var vert2 in usd2.myElementDataCurve.verticeConnects)
                                 {
                                     if (vert2.slave_id == vert.master_id)
@@ -265,16 +266,16 @@ namespace TeDaSharp.Analyses
                 Curve crv1 = active1dElements[i] as Curve;
                 UserDataCurve usd = crv1.UserData.Find(typeof(UserDataCurve)) as UserDataCurve;
                 if (usd == null)
-                    break;
+                    continue;
                 foreach (var vert in usd.myElementDataCurve.verticeConnects)
                 {
                     if (vert.master_id == -1) // check for user defined master tag
-                        break;
+                        continue;
                     for (int j = 0; j < active1dElements.Count; j++)
                     {
                         UserDataCurve usd2 = (active1dElements[j] as Curve).UserData.Find(typeof(UserDataCurve)) as UserDataCurve;
                         if (usd2 == null)
-                            break;
+                            continue;
                         foreach (var vert2 in usd2.myElementDataCurve.verticeConnects)
                         {
                             if (vert2.slave_id == vert.master_id)
@@ -446,7 +447,7 @@ namespace TeDaSharp.Analyses
                             }
 
                             CouplingElements.Add(crv[kk]);
-                            userDataSurface1.myElementDataSurface.element.relEdgesIDs.Add(ID);
+                            userDataSurface1.myElementDataSurface.element.relEdgesIDs.Add(curve_userdata.ID);
                             (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(crv[kk]);
                             if (rotCoupling)
                                 (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(9999999);
@@ -475,7 +476,7 @@ namespace TeDaSharp.Analyses
                         if (srf1 == null)
                             return false;
                         UserDataSurface userData1 = srf1.UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
-                        userData1.myElementDataSurface.element.relEdgesIDs.Add(ID);
+                        userData1.myElementDataSurface.element.relEdgesIDs.Add(edge_userData.ID);
                         brepID = userData1.myElementDataSurface.ID;
                         brepPartID = userData1.myElementDataSurface.PartID;
                         int brepID2 = 0;
@@ -483,7 +484,7 @@ namespace TeDaSharp.Analyses
                         if (srf2 == null)
                             return false;
                         UserDataSurface userData2 = srf2.UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
-                        userData2.myElementDataSurface.element.relEdgesIDs.Add(ID);
+                        userData2.myElementDataSurface.element.relEdgesIDs.Add(edge_userData.ID);
                         brepID2 = userData2.myElementDataSurface.ID;
                         double s, t;
                         srf1.ClosestPoint(overlapPoints[j], out s, out t);
@@ -693,7 +694,7 @@ namespace TeDaSharp.Analyses
                         curve_userdata.coupling.Add(new BRepElementEdgeCouplingBrepCrv());
 
                         UserDataSurface userData = surf.UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
-                        userData.myElementDataSurface.element.relEdgesIDs.Add(ID);
+                        userData.myElementDataSurface.element.relEdgesIDs.Add(curve_userdata.ID);
                         brepID = userData.myElementDataSurface.ID;
                         brepPartID = userData.myElementDataSurface.PartID;
                         if (shellType == typeof(ElementSurfaceShell))
