@@ -110,6 +110,7 @@ namespace TeDaSharp.UserData
             this.surfaceSupports = new List<SurfaceSupport>();
             this.load = new List<SurfaceLoad>();
             this.vertexDisplacements = new List<BRepElementVertexDisplacement>();
+            this.load_loop = new List<BRepElementLoopLoad>();
             GroupID = 0;
             CouplingIDs.Clear();
             CouplingIDs.Add(0);
@@ -123,6 +124,8 @@ namespace TeDaSharp.UserData
             this.verticeConnects = new List<BRepElementVertexConnecting>();
             this.load = new List<SurfaceLoad>();
             this.surfaceSupports = new List<SurfaceSupport>();
+            this.vertexDisplacements = new List<BRepElementVertexDisplacement>();
+            this.load_loop = new List<BRepElementLoopLoad>();
             GroupID = 0;
             CouplingIDs.Clear();
             CouplingIDs.Add(0);
