@@ -39,7 +39,7 @@ namespace TeDaSharp.Elements
             this.prestress2 = prestress2;
             this.prestress12 = prestress12;
             this.is_fofi = _is_fofi;
-            this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyMembrane(0, materialID, thickness, prestress1, prestress2, prestress12, dir1, dir2, projectionType, this.is_fofi));
+            this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyMembrane(0, materialID, thickness, prestress1, prestress2, prestress12, this.dir1, this.dir2, projectionType, this.is_fofi));
 
         }
         public override Dictionary<string, object> getKratosPropertyElement(int elementIndex)
