@@ -322,7 +322,7 @@ namespace TeDaSharp.Elements
         public string getDesignLoadSupportParametersDisp(int elementIndex, int counter, bool has_ref)
         {
             string strPosition = "";
-            if (this.u != -1.0) strPosition += "u=" + System.Convert.ToString(u);
+            if (this.u != -1.0) strPosition += "u=" + System.Convert.ToString(u, System.Globalization.CultureInfo.InvariantCulture);
             string retVal = "DE-SUP" + "   " + counter + "   " + elementIndex + "   " + strPosition;
 
             
@@ -344,19 +344,19 @@ namespace TeDaSharp.Elements
             {
                 if (bool_dispX == true)
                 {
-                    if (dispX != 0) { retVal += " DISP_X_NONZERO = " + dispX; }
+                    if (dispX != 0) { retVal += " DISP_X_NONZERO = " + dispX.ToString(System.Globalization.CultureInfo.InvariantCulture); }
                     else { retVal += " DISP_X"; }
                 }
                 if (bool_dispY == true)
                 {
                     if (bool_dispX == true) retVal += ",";
-                    if (dispY != 0) retVal += " DISP_Y_NONZERO = " + dispY;
+                    if (dispY != 0) retVal += " DISP_Y_NONZERO = " + dispY.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     else retVal += " DISP_Y";
                 }
                 if (bool_dispZ == true)
                 {
                     if (bool_dispX == true || bool_dispY == true) retVal += ",";
-                    if (dispZ != 0) retVal += " DISP_Z_NONZERO = " + dispZ;
+                    if (dispZ != 0) retVal += " DISP_Z_NONZERO = " + dispZ.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     else retVal += " DISP_Z";
                 }
             }
@@ -369,7 +369,7 @@ namespace TeDaSharp.Elements
                 {
                     if (direction.Count > 2)
                     {
-                        retVal += "   " + "DIRECTION_" + dIndex + " = " + direction[0] + "," + direction[1] + "," + direction[2];
+                        retVal += "   " + "DIRECTION_" + dIndex + " = " + direction[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + direction[1].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + direction[2].ToString(System.Globalization.CultureInfo.InvariantCulture);
                         dIndex += 1;
                     }
                 }
