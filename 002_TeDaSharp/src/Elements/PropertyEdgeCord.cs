@@ -1,6 +1,7 @@
 using Rhino;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.ElementProperties
 {
@@ -48,8 +49,8 @@ namespace TeDaSharp.ElementProperties
                 "!===================================================================",
                 "EL-PROP " + propertyID + " : NURBS_BREP_CHORD", 
                 "  MAT= EL-MAT " + this.materialID,
-                "  AREA = " + this.area,
-                "  PRESTRESS = " + this.prestress,
+                "  AREA = " + this.area.ToString(CultureInfo.InvariantCulture),
+                "  PRESTRESS = " + this.prestress.ToString(CultureInfo.InvariantCulture),
                 "  INT_TYPE_NURBS_BREP_CHORD= FULL"
             };
         }
