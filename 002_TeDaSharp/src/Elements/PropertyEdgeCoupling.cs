@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.ElementProperties
 {
@@ -19,7 +20,7 @@ namespace TeDaSharp.ElementProperties
                 "!===================================================================",
                 "EL-PROP " + propertyID + " : NURBS_BREP_EDGE_COUPLING",
                 "  BREP_TYPE = COUPLING_DISP",
-                "  BL_FACTOR_DISP = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00"),
+                "  BL_FACTOR_DISP = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00", CultureInfo.InvariantCulture),
                 "  INT_TYPE_NURBS_BREP_EDGE_COUPLING = FULL"
             };
         }
