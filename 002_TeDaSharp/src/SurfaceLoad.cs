@@ -105,7 +105,7 @@ namespace TeDaSharp.Elements
         {
             var output = new Dictionary<string, object> {
                 { "ID", counter.ToString()},
-                { "TYPE", "LD-NODE" },
+                { "TYPE", (type == "MOMENT" || type == "PRES_FL") ? "LD-ELEM" : "LD-NODE" },
                 { "FAC", 1.0 },
             };
             return output;
