@@ -38,7 +38,7 @@ namespace TeDaSharp.Elements
             if (directs == null) this.directions = new List<List<double>> { };
             else this.directions = directs;
             this.propertyID = 0;
-            if ((u_normalized != -1.0 && v_normalized == -1.0) || (u_normalized == -1.0 || v_normalized != -1.0))
+            if ((u_normalized != -1.0 && v_normalized == -1.0) || (u_normalized == -1.0 && v_normalized != -1.0))
                 this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyEdgeSupport(0, b_dispX, b_dispY, b_dispZ, b_rot, ny2: true));
             if (u_normalized != -1.0 && v_normalized != -1.0)
                 this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyVertexSupport(0, b_dispX, b_dispY, b_dispZ, this.bool_rot_tor, has_ref: true));
