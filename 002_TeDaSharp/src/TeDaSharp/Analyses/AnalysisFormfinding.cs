@@ -71,7 +71,7 @@ namespace TeDaSharp.Analyses
                 {
                     "  FORMFINDING_STEP = " + maxSteps,
                     "  MAX_ITER_EQUILIBRIUM = " + maxIterations,
-                    "  EQUILIBRIUM_ACCURACY = " + tolerance,
+                    "  EQUILIBRIUM_ACCURACY = " + tolerance.ToString(System.Globalization.CultureInfo.InvariantCulture),
                     "  FORMFINDING_ELEMENTS = PROP_ID" + FormfindingElements                    
                 });
 
