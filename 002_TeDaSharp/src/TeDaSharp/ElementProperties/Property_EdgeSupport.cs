@@ -79,7 +79,7 @@ namespace TeDaSharp.ElementProperties
                 "!==================================================================",
                 "EL-PROP "+ propertyID + " : NURBS_BREP_EDGE_COUPLING",
                 "  BREP_TYPE = COUPLING_DISP",
-                "  BL_FACTOR_DISP = 1e7",
+                "  BL_FACTOR_DISP = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor,
                 "  INT_TYPE_NURBS_BREP_EDGE_COUPLING = FULL" };
 
         }
