@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.ElementProperties
 {
@@ -34,7 +35,7 @@ namespace TeDaSharp.ElementProperties
                 "!===================================================================",
                 "EL-PROP " + propertyID + " : SHELL_KL_NURBS",
                 "  MAT= EL-MAT " + materialID,
-                "  THICKNESS= " + shellThickness,
+                "  THICKNESS= " + shellThickness.ToString(CultureInfo.InvariantCulture),
                 "  INT_TYPE_SHELL_KL_NURBS = FULL"
             };
         }
