@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.ElementProperties
 {
@@ -29,12 +30,12 @@ namespace TeDaSharp.ElementProperties
 
         public override List<string> getCaratProperty(int _opt = 0)
         {
-            return PropertyVertexCoupling.getCaratVertexProperty(propertyID, "SUPPORT", true, rotation);
+            return PropertyVertexCoupling.getCaratVertexProperty(propertyID, "SUPPORT", dispX || dispY || dispZ, rotation);
         }
 
         public override Dictionary<string, object> getCaratPropertyJSON()
         {
-            return PropertyVertexCoupling.getCaratVertexPropertyJSON(propertyID, "SUPPORT", true, rotation);
+            return PropertyVertexCoupling.getCaratVertexPropertyJSON(propertyID, "SUPPORT", dispX || dispY || dispZ, rotation);
         }
 
         public override bool isTheSame(Property comparison)
@@ -89,9 +90,9 @@ namespace TeDaSharp.ElementProperties
                 "EL-PROP " + id + " : NURBS_BREP_VERTEX",
                 "  BREP_TYPE = " + kind + (disp ? "_DISP" : "") + (rot ? "_ROT" : "") };
             if (disp)
-                pp.Add("  BL_FACTOR_DISP = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00"));
+                pp.Add("  BL_FACTOR_DISP = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00", CultureInfo.InvariantCulture));
             if (rot)
-                pp.Add("  BL_FACTOR_ROT = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00"));
+                pp.Add("  BL_FACTOR_ROT = " + TeDaSharpPlugIn.Instance.GlobPenaltyFactor.ToString("0.00E00", CultureInfo.InvariantCulture));
             return pp;
         }
 
@@ -153,7 +154,7 @@ namespace TeDaSharp.ElementProperties
 
         public override bool isTheSame(Property comparison)
         {
-            return true;
+            return comparison is PropertyVertexSliding;
         }
     }
 }
