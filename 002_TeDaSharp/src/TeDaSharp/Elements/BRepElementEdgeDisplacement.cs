@@ -115,7 +115,7 @@ namespace TeDaSharp.Elements
             if (bool_dispZ) dofs.Add("DISP_Z_NONZERO");
 
             int ldcurveid = -1;
-            if (ldCurve_ != null) ldcurveid += ldCurve_.ID;
+            if (ldCurve_ != null) ldcurveid = ldCurve_.ID;
             return new Dictionary<string, object>
             {
                 { "ID", counter },
