@@ -143,7 +143,7 @@ namespace TeDaSharp.Elements
                 return new Dictionary<string, object>
                 {
                     { "ID", counter.ToString() },
-                    { "TYPE", "LD-NODE" },
+                    { "TYPE", (description == "MOMENT" || description == "PRES_FL") ? "LD-ELEM" : "LD-NODE" },
                     { "FAC", 1.0 },
                 };
             }
