@@ -112,7 +112,7 @@ namespace TeDaSharp.Elements
                 {
                     if (direction.Count > 2)
                     {
-                        dispstring += "   DIRECTION_" + count + " = " + direction[0] + "," + direction[1] + "," + direction[2];
+                        dispstring += "   DIRECTION_" + count + " = " + direction[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + direction[1].ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + direction[2].ToString(System.Globalization.CultureInfo.InvariantCulture);
                         count++;
                     }
                     if (count > 1) dispstring += " ";
