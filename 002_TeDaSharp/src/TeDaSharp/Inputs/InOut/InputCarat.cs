@@ -158,7 +158,7 @@ namespace TeDaSharp.Analyses
                         }
                         else
                         {
-                            if (brepfaceID > 0) { RhinoApp.WriteLine("WARNING: Reference geometry not possible for breps with several faces!"); continue; }
+                            if (brepfaceID > 0) { RhinoApp.WriteLine("WARNING: Reference geometry not possible for breps with several faces!"); ID++; brepfaceID++; continue; }
                             Brep brep_ref = refGeom as Brep;
                             Surface srf_ref = brep_ref.Faces[0].UnderlyingSurface();
                             UserDataSurface urefdata = srf_ref.UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
@@ -202,8 +202,8 @@ namespace TeDaSharp.Analyses
                         newSurfacesCorner_curves.Add((Curve)refGeom);
                     }
                     ID++;
-                    nonBrepCounter++;
                 }
+                nonBrepCounter++;
             }
 
             for (int h = 0; h < isNotCurve.Count; h++)
@@ -895,7 +895,7 @@ namespace TeDaSharp.Analyses
                             if (!loopCurves[0].IsClosed)
                             {
                                 RhinoApp.WriteLine("Warning: Load is not considered in analysis. Loop load is only for single patch possible!");
-                                return new List<List<string>> { breplist, caratNurbsLinesParameter };
+                                continue;
                             }
                             foreach (NurbsCurve loopNurbs in loopCurves)
                             {
@@ -1216,7 +1216,7 @@ namespace TeDaSharp.Analyses
                         //a face without user data would otherwise cause a null reference
                         if (udata1 == null) return null;
                         int ID_1 = udata1.myElementDataSurface.ID;
-                        Type type = udata1.myElementDataSurface.element.GetType();
+                        Type type = udata1.myElementDataSurface.element != null ? udata1.myElementDataSurface.element.GetType() : null;
                         int ID_loop1 = udata1.myElementDataSurface.ID;
                         int PartID_loop1 = udata1.myElementDataSurface.PartID;
 
@@ -1224,7 +1224,7 @@ namespace TeDaSharp.Analyses
                         UserDataSurface udata2 = BRepTrimLoop2.Brep.Surfaces[loop2_BrepSrfN].UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
                         //a face without user data would otherwise cause a null reference
                         if (udata2 == null) return null;
-                        Type type2 = udata2.myElementDataSurface.element.GetType();
+                        Type type2 = udata2.myElementDataSurface.element != null ? udata2.myElementDataSurface.element.GetType() : null;
                         int ID_loop2 = udata2.myElementDataSurface.ID;
 
                         //Edge Coupling
