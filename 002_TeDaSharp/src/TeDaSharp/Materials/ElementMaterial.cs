@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.Materials
 {
@@ -55,10 +56,10 @@ namespace TeDaSharp.Materials
         {
             return new List<string> { "!===================================================================",
                 "EL-MAT " + ID + " : LIN_ELAST_ISOTROPIC",
-                "  EMOD = " + YoungsModulus,
-                "  ALPHAT = " + AlphaT,
-                "  DENS = " + Density,
-                "  NUE = " + Nue };
+                "  EMOD = " + YoungsModulus.ToString(CultureInfo.InvariantCulture),
+                "  ALPHAT = " + AlphaT.ToString(CultureInfo.InvariantCulture),
+                "  DENS = " + Density.ToString(CultureInfo.InvariantCulture),
+                "  NUE = " + Nue.ToString(CultureInfo.InvariantCulture) };
         }
 
         /// <summary>
