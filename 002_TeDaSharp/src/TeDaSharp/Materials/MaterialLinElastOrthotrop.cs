@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TeDaSharp.Materials
 {
@@ -22,12 +24,12 @@ namespace TeDaSharp.Materials
         {
             return new List<string> { "!===================================================================",
                 "EL-MAT " + ID + " : LIN_ELAST_ORTHOTROPIC",
-                "  EMOD1 = " + YoungsModulus,
-                "  EMOD2 = " + _youngsModulus2,
-                "  GMOD12 = " + _shearModulus,
-                "  NUE12 = " + Nue,
-                "  ALPHAT = " + AlphaT,
-                "  DENS = " + Density };
+                "  EMOD1 = " + Convert.ToString(YoungsModulus, CultureInfo.InvariantCulture),
+                "  EMOD2 = " + Convert.ToString(_youngsModulus2, CultureInfo.InvariantCulture),
+                "  GMOD12 = " + Convert.ToString(_shearModulus, CultureInfo.InvariantCulture),
+                "  NUE12 = " + Convert.ToString(Nue, CultureInfo.InvariantCulture),
+                "  ALPHAT = " + Convert.ToString(AlphaT, CultureInfo.InvariantCulture),
+                "  DENS = " + Convert.ToString(Density, CultureInfo.InvariantCulture) };
         }
 
         public override Dictionary<string, object> getCaratMaterialJSON()
