@@ -314,7 +314,7 @@ namespace TeDaSharp.Elements
             this.area = area;
             this.is_fofi = _is_fofi;
 
-            this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyEdgeCord(0, materialID, prestress, area, true));
+            this.propertyID = TeDaSharpPlugIn.Instance.AddProperty(new PropertyEdgeCord(0, materialID, prestress, area, _is_fofi));
         }
 
         public string getCaratBRepElementNURBSCord(int elementIndex, int partIndex, int surfaceIndex, int edgeIndex)
