@@ -130,7 +130,7 @@ namespace TeDaSharp.Elements
             {
                 _list.Add("ID", ID);
                 _list.Add("PART", ID);
-                _list.Add("PROP", ID);
+                _list.Add("PROP", propertyID);
                 _list.Add("DE-EL1", connectingIDs[0]);
                 _list.Add("DE-EL2", connectingIDs[1]);
                 _list.Add("TOL", 0.1);
@@ -193,7 +193,7 @@ namespace TeDaSharp.Elements
             {
                 _list.Add("ID", ID);
                 _list.Add("PART", ID);
-                _list.Add("PROP", ID);
+                _list.Add("PROP", propertyID);
                 _list.Add("DE-EL1", connectingIDs[0]);
                 _list.Add("DE-EL2", connectingIDs[1]);
                 _list.Add("TOL", 0.1);
@@ -255,7 +255,7 @@ namespace TeDaSharp.Elements
             {
                 _list.Add("ID", ID);
                 _list.Add("PART", ID);
-                _list.Add("PROP", ID);
+                _list.Add("PROP", propertyID);
                 _list.Add("DE-EL1", connectingIDs[0]);
                 _list.Add("DE-EL2", connectingIDs[1]);
                 _list.Add("TOL", 0.1);
