@@ -213,7 +213,7 @@ namespace TeDaSharp.UserData
 
         public void clearAdditionalDofs()
         {
-            if (additionalDofs.Count != 0)
+            if (additionalDofs != null && additionalDofs.Count != 0)
             {
                 additionalDofs.Clear();
             }
