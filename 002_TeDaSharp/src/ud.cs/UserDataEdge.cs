@@ -48,6 +48,8 @@ namespace TeDaSharp.UserData
             this.GroupID = 0;
             this.CouplingIDs = new List<int>() { 0 };
             this.PartID = 1;
+            this.vertexsupp = new List<BRepElementVertexSupport>();
+            this.edgeConnects = new List<BRepElementEdgeConnecting>();
         }
 
         public UserDataEdge(int groupid)
@@ -55,6 +57,8 @@ namespace TeDaSharp.UserData
             this.GroupID = groupid;
             this.CouplingIDs = new List<int>() { groupid };
             this.PartID = 1;
+            this.vertexsupp = new List<BRepElementVertexSupport>();
+            this.edgeConnects = new List<BRepElementEdgeConnecting>();
         }
 
         public UserDataEdge(UserDataEdge ud_e)
@@ -718,6 +722,13 @@ namespace TeDaSharp.UserData
 
             if (src != null)
             {
+                this.ID = src.ID;
+                this.PartID = src.PartID;
+                this.relPatchPar = src.relPatchPar;
+                this.relPatchLoop = src.relPatchLoop;
+                this.relElID = src.relElID;
+                this.vertexsupp = src.vertexsupp;
+                this.manualCouplingCurve = src.manualCouplingCurve;
                 this.support = src.support;
                 this.cord = src.cord;
                 this.load = src.load;
