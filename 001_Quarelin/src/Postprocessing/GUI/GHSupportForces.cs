@@ -406,7 +406,7 @@ namespace Quarelin.Postprocessing.GUI
                     newList.ListItems.Add(new GH_ValueListItem("Force", "1"));
                     newList.ListItems.Add(new GH_ValueListItem("Moment", "2"));
 
-                    newList.ExpireSolution(true);
+                    OnPingDocument()?.ScheduleSolution(1, d => newList.ExpireSolution(false));
                 }
             }
         }

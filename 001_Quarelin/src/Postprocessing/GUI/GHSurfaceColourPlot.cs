@@ -762,7 +762,7 @@ namespace Quarelin.Postprocessing.GUI
                     {
                         vlist.ListItems.Add(new GH_ValueListItem(AvailResult[No], (No + 1).ToString()));
                     }
-                    vlist.ExpireSolution(true);
+                    OnPingDocument()?.ScheduleSolution(1, d => vlist.ExpireSolution(false));
                     return;
                 }
                 else
@@ -783,7 +783,7 @@ namespace Quarelin.Postprocessing.GUI
                         {
                             vlist.ListItems.Add(new GH_ValueListItem(AvailResult[No], (No + 1).ToString()));
                         }
-                        vlist.ExpireSolution(true);
+                        OnPingDocument()?.ScheduleSolution(1, d => vlist.ExpireSolution(false));
                     }
                 }
             }
