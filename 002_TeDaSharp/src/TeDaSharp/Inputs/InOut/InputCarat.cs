@@ -98,12 +98,20 @@ namespace TeDaSharp.Analyses
             {
                 TeDaSharpPlugIn.Instance.LoadCombinations.Add(1); //Default value of 1
             }
-            return getInputText(activeElements, activeNonBrepElements, activeBcElements);
+            // Carat++ reads numbers with a decimal point, whatever the culture of this machine
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            try { return getInputText(activeElements, activeNonBrepElements, activeBcElements); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         public virtual List<string> getInputText_GH(List<GeometryBase> activeElements, List<GeometryBase> activeNonBrepElements, List<GeometryBase> activeBcElements)
         {
-            return getInputText(activeElements, activeNonBrepElements, activeBcElements);
+            // Carat++ reads numbers with a decimal point, whatever the culture of this machine
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            try { return getInputText(activeElements, activeNonBrepElements, activeBcElements); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         protected virtual List<string> getInputText(List<GeometryBase> activeElements, List<GeometryBase> activeNonBrepElements, List<GeometryBase> activeBcElements) 
