@@ -92,6 +92,15 @@ namespace Quarelin.Tests
         }
 
         [Fact]
+        public void Beam_GivesTheSectionAxesToEveryCurve()
+        {
+            var beam = Add<GHBeam>((0, new[] { Segment(O, new Point3d(10, 0, 0)), Segment(O, new Point3d(0, 10, 0)) }), (6, new[] { new SectionAxis(0, new Vector3d(0, 0, 1)) }));
+            Wire(Add<GHMaterialDefaults>(), 0, beam, 1); Wire(Add<GHSectionBox>(), 0, beam, 2); Wire(Add<GHCurveRefinement>(), 0, beam, 3);
+            Solve();
+            Assert.All(Out(beam, 0).Cast<StructuralElement1DBeam>(), b => Assert.Equal(new Vector3d(0, 0, 1), b.Sections[0].mAxis));
+        }
+
+        [Fact]
         public void CurveElements_DoNotRefinePeriodicCurves()
         {
             var ring = new NurbsCurve(3, false, 3, 6);

@@ -171,6 +171,10 @@ namespace Quarelin.Tests
             var calls = Preview(plot);
             Assert.Equal(m1.Count, calls.Count(c => c.Method == "DrawLine"));
             Assert.DoesNotContain(calls, c => c.Method == "DrawMeshFalseColors");
+
+            Set(plot, 5, new[] { Math.Min(0, m1.Min()), Math.Max(0, m1.Max()) });   // a colour domain from or to zero still grades the lines
+            plot.ExpireSolution(true);
+            Assert.True(Preview(plot).Where(c => c.Method == "DrawLine").Select(c => c.Color).Distinct().Count() > 2);
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace Quarelin.Tests
             Assert.Equal(area, Out<double>(box, 1), 12);
             Assert.Equal(area, Out<double>(de, 0), 12);
             Assert.Equal(iy, Out<double>(de, 1), 12);
+            Assert.Equal(iy / 0.15, Out<double>(de, 4), 12);   // Wy = Iy / (h / 2)
         }
 
         [Theory]

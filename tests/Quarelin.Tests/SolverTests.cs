@@ -37,6 +37,23 @@ namespace Quarelin.Tests
         }
 
         [Fact]
+        public void Solver_WritesAndReadsCaratNumbersWithADecimalPointUnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                SurfaceChain(2.5);
+                Solve();
+                Assert.Empty(Errors(Solver));
+                Assert.Contains("  DENS = 78.5", Result().InputText);
+                var reactions = CpResults(1, "Support Force");
+                Assert.Equal(125.0, Math.Round(reactions.Sum(r => r[2]), 6));
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
         public void Solver_NoFreezingMenuSolvesInTheBackgroundAndIsSaved()
         {
             SurfaceChain();
