@@ -15,7 +15,6 @@ namespace Quarelin.Sections
                 double.Parse(hbt[2], System.Globalization.CultureInfo.InvariantCulture) * scale).SectionValues();
             Area = values[0]; Iy = values[1]; Iz = values[2]; It = values[3]; Wy = values[4]; Wz = values[5]; Az = values[6]; Ay = values[7];
         }
-        public List<string> SectionExist() { return kl(); }
         public override List<double> SectionValues()
         {
             return new List<double>() { Area, Iy, Iz, It, Wy, Wz, Az, Ay };

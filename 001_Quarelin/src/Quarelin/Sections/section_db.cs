@@ -12,7 +12,7 @@ namespace Quarelin.Sections
         #region methods
 
         #region public
-        public List<string> kl()
+        public List<string> SectionExist()
         {
             return new List<string>
     { "RHP 175 x 175 x 8.0", "RHP 175 x 175 x 10.0", "RHP 175 x 175 x 12.0", "RHP 175 x 175 x 12.5",

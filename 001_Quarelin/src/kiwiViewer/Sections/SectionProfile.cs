@@ -2396,7 +2396,6 @@ namespace Quarelin.Sections
         }
         #endregion
         #region Section Profile Custumization
-        public List<string> jy() { return SectioneLst(); }
         public List<string> SectioneLst()
         { 
             List <string> profilS = new List<string>

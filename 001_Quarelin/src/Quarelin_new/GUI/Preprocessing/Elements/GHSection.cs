@@ -109,7 +109,7 @@ namespace Quarelin.Preprocessing.GUI
 
             SectionProfile dummy = new SectionProfile("IPE 80", 0);
 
-            List<string> _types = dummy.jy();
+            List<string> _types = dummy.SectioneLst();
 
             bool test = false;
 
