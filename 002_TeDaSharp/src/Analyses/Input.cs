@@ -303,8 +303,8 @@ namespace TeDaSharp.Analyses
 
                     if (l.position_u == -1)
                     {
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvGeometry.Add(crv1);
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvStyle.Add(new double[] {
+                        TeDaSharpPlugIn.Instance.LoadCrvGeometry.Add(crv1);
+                        TeDaSharpPlugIn.Instance.LoadCrvStyle.Add(new double[] {
                             l.directionX, l.directionY, l.directionZ, l.factor, type });
                     }
                 }
@@ -335,9 +335,9 @@ namespace TeDaSharp.Analyses
         {
             CouplingElements = new List<GeometryBase>();
             double ModelAbsoluteTolerance = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
-            if ((TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance != -1)
+            if (TeDaSharpPlugIn.Instance.CouplingTolerance != -1)
             {
-                ModelAbsoluteTolerance = (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance;
+                ModelAbsoluteTolerance = TeDaSharpPlugIn.Instance.CouplingTolerance;
             }
             UserDataSurface userDataSurface1 = Brep1.Faces[0].UnderlyingSurface().UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
             System.Type shellType1;
@@ -448,11 +448,11 @@ namespace TeDaSharp.Analyses
 
                             CouplingElements.Add(crv[kk]);
                             userDataSurface1.myElementDataSurface.element.relEdgesIDs.Add(curve_userdata.ID);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(crv[kk]);
+                            TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(crv[kk]);
                             if (rotCoupling)
-                                (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(9999999);
+                                TeDaSharpPlugIn.Instance.CouplElementsType.Add(9999999);
                             else
-                                (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(9999990);
+                                TeDaSharpPlugIn.Instance.CouplElementsType.Add(9999990);
                         }
                     }
                 }
@@ -466,7 +466,7 @@ namespace TeDaSharp.Analyses
                         edge_userData.ID = ID;
                         ID = ID + 1;
                         edge_userData.coupling = new BRepElementVertexCouplingBrepBrep(true, false);
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                        TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
 
                         BRepElementVertexCouplingBrepBrep edge_cpl = edge_userData.coupling as BRepElementVertexCouplingBrepBrep;
 
@@ -495,7 +495,7 @@ namespace TeDaSharp.Analyses
                         edge_cpl.couplingIDs = new int[2] { brepID, brepID2 };
 
                         CouplingElements.Add(connectVertice);
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(connectVertice);
+                        TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(connectVertice);
                     }
                 }
 
@@ -540,8 +540,8 @@ namespace TeDaSharp.Analyses
                                 RhinoApp.WriteLine("New Userdata Added");
                             }
                             edge_userData.addEdgeSupport(userDataBC2.support.bool_dispX, userDataBC2.support.bool_dispY, userDataBC2.support.bool_dispZ, userDataBC2.support.bool_rot, null);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvGeometry.Add(e.Edge);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvConstraints.Add(new bool[] { userDataBC2.support.bool_dispX, userDataBC2.support.bool_dispY, userDataBC2.support.bool_dispZ, userDataBC2.support.bool_rot });
+                            TeDaSharpPlugIn.Instance.SupCrvGeometry.Add(e.Edge);
+                            TeDaSharpPlugIn.Instance.SupCrvConstraints.Add(new bool[] { userDataBC2.support.bool_dispX, userDataBC2.support.bool_dispY, userDataBC2.support.bool_dispZ, userDataBC2.support.bool_rot });
                             List<Vector3d> directions = new List<Vector3d>();
 
                             foreach (var dir in userDataBC2.support.directions)
@@ -549,7 +549,7 @@ namespace TeDaSharp.Analyses
                                 if (dir.Count > 2)
                                     directions.Add(new Vector3d(dir[0], dir[1], dir[2]));
                             }
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvDirections.Add(directions);
+                            TeDaSharpPlugIn.Instance.SupCrvDirections.Add(directions);
                         }
                     }
                 }
@@ -580,8 +580,8 @@ namespace TeDaSharp.Analyses
                         else if (userDataBC.load.type == "MOMENT")
                             type = 5;
 
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadSrfGeometry.Add(trimFace.DuplicateFace(false));
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadSrfStyle.Add(new double[] {
+                        TeDaSharpPlugIn.Instance.LoadSrfGeometry.Add(trimFace.DuplicateFace(false));
+                        TeDaSharpPlugIn.Instance.LoadSrfStyle.Add(new double[] {
                             userDataBC.load.directionX, userDataBC.load.directionY, userDataBC.load.directionZ, userDataBC.load.factor, type });
                     }
                 }
@@ -602,9 +602,9 @@ namespace TeDaSharp.Analyses
             List<string> cp_domainV = new List<string>();
 
             double ModelAbsoluteTolerance = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
-            if ((TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance != -1)
+            if (TeDaSharpPlugIn.Instance.CouplingTolerance != -1)
             {
-                ModelAbsoluteTolerance = (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance;
+                ModelAbsoluteTolerance = TeDaSharpPlugIn.Instance.CouplingTolerance;
             }
 
             UserDataSurface userData_one = Brep.Faces[0].UnderlyingSurface().UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
@@ -720,11 +720,11 @@ namespace TeDaSharp.Analyses
                         crvNurbs.ClosestPoint(edgeEnd, out var b);
                         curve_userdata.coupling[curve_userdata.coupling.Count - 1].couplingDomain2 = new double[] { a, b};
                         
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(overlapCurves[k]);
+                        TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(overlapCurves[k]);
                         if (rotCoupling)
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(9999999);
+                            TeDaSharpPlugIn.Instance.CouplElementsType.Add(9999999);
                         else
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(9999990);
+                            TeDaSharpPlugIn.Instance.CouplElementsType.Add(9999990);
                     }
                     else if (userData_two_edge != null && userData_two_crv == null)
                     {
@@ -739,8 +739,8 @@ namespace TeDaSharp.Analyses
                         if (userData_two_edge.support != null)
                         {
                             curve_userdata.support = userData_two_edge.support;
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvGeometry.Add(overlapCurves[k]);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvConstraints.Add(new bool[] {
+                            TeDaSharpPlugIn.Instance.SupCrvGeometry.Add(overlapCurves[k]);
+                            TeDaSharpPlugIn.Instance.SupCrvConstraints.Add(new bool[] {
                                 userData_two_edge.support.dispX, userData_two_edge.support.dispY, userData_two_edge.support.dispZ, userData_two_edge.support.rotation });
                             List<Vector3d> directions = new List<Vector3d>();
 
@@ -749,7 +749,7 @@ namespace TeDaSharp.Analyses
                                 if (dir.Count > 2)
                                     directions.Add(new Vector3d(dir[0], dir[1], dir[2]));
                             }
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvDirections.Add(directions);
+                            TeDaSharpPlugIn.Instance.SupCrvDirections.Add(directions);
                         }
                         if (userData_two_edge.load != null)
                         {
@@ -766,8 +766,8 @@ namespace TeDaSharp.Analyses
                             else if (userData_two_edge.load.description == "MOMENT")
                                 type = 5;
 
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvGeometry.Add(overlapCurves[k]);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvStyle.Add(new double[] {
+                            TeDaSharpPlugIn.Instance.LoadCrvGeometry.Add(overlapCurves[k]);
+                            TeDaSharpPlugIn.Instance.LoadCrvStyle.Add(new double[] {
                                 userData_two_edge.load.loadX, userData_two_edge.load.loadY, userData_two_edge.load.loadZ, userData_two_edge.load.factor, type });
                         }
                         if (userData_two_edge.load_loop != null)
@@ -843,8 +843,8 @@ namespace TeDaSharp.Analyses
                         edge_cpl.couplingIDs = new int[2] { brepID, userData_two_crv.myElementDataCurve.ID };
 
                         DesignBrepEles.Add(connectVertice);
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(connectVertice);
-                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                        TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(connectVertice);
+                        TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                     }
                 }
             }
@@ -861,9 +861,9 @@ namespace TeDaSharp.Analyses
             DesignBrepEles = new List<GeometryBase>();
 
             double ModelAbsoluteTolerance = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
-            if ((TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance != -1)
+            if (TeDaSharpPlugIn.Instance.CouplingTolerance != -1)
             {
-                ModelAbsoluteTolerance = (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplingTolerance;
+                ModelAbsoluteTolerance = TeDaSharpPlugIn.Instance.CouplingTolerance;
             }
 
             UserDataCurve userData_one_crv = Crv1.UserData.Find(typeof(UserDataCurve)) as UserDataCurve;
@@ -908,7 +908,7 @@ namespace TeDaSharp.Analyses
                                 if (hingeStartEnd)
                                 {
                                     userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                    TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                                 }
                                 else
                                 {
@@ -919,19 +919,19 @@ namespace TeDaSharp.Analyses
                                         (userData_one_crv.myElementDataCurve.hingStartEnd[2] || userData_two_crv.myElementDataCurve.hingStartEnd[2]))
                                     {
                                         userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                        TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                                     }
                                     else
                                     {
                                         userData.coupling = new BRepElementVertexCouplingCrvCrv(true, true);
-                                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(1);
+                                        TeDaSharpPlugIn.Instance.CouplElementsType.Add(1);
                                     }
                                 }
                             }
                             else
                             {
                                 userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                             }
 
                             BRepElementVertexCouplingCrvCrv edge_cpl = userData.coupling as BRepElementVertexCouplingCrvCrv;
@@ -941,7 +941,7 @@ namespace TeDaSharp.Analyses
                             edge_cpl.couplingIDs = new int[2] { userData_one_crv.myElementDataCurve.ID, userData_two_crv.myElementDataCurve.ID };
 
                             DesignBrepEles.Add(connectVertice);
-                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(connectVertice);
+                            TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(connectVertice);
                         }
                         if (intersection[i].IsOverlap)
                         {
@@ -968,7 +968,7 @@ namespace TeDaSharp.Analyses
                                     if (hingeStartEnd)
                                     {
                                         userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                        (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                        TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                                     }
                                     else
                                     {
@@ -979,19 +979,19 @@ namespace TeDaSharp.Analyses
                                             (userData_one_crv.myElementDataCurve.hingStartEnd[2] || userData_two_crv.myElementDataCurve.hingStartEnd[2]))
                                         {
                                             userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                            TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                                         }
                                         else
                                         {
                                             userData.coupling = new BRepElementVertexCouplingCrvCrv(true, true);
-                                            (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(1);
+                                            TeDaSharpPlugIn.Instance.CouplElementsType.Add(1);
                                         }
                                     }
                                 }
                                 else
                                 {
                                     userData.coupling = new BRepElementVertexCouplingCrvCrv(true, false);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsType.Add(0);
+                                    TeDaSharpPlugIn.Instance.CouplElementsType.Add(0);
                                 }
                                 BRepElementVertexCouplingCrvCrv edge_cpl = userData.coupling as BRepElementVertexCouplingCrvCrv;
                                 edge_cpl.couplingDomainCrv1 = intersection[i].ParameterA;
@@ -999,7 +999,7 @@ namespace TeDaSharp.Analyses
                                 edge_cpl.couplingIDs = new int[2] { userData_one_crv.myElementDataCurve.ID, userData_two_crv.myElementDataCurve.ID };
 
                                 DesignBrepEles.Add(overlapPoint);
-                                (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).CouplElementsGeometry.Add(overlapPoint);
+                                TeDaSharpPlugIn.Instance.CouplElementsGeometry.Add(overlapPoint);
                             }
                         }
                     }
@@ -1029,8 +1029,8 @@ namespace TeDaSharp.Analyses
                                 {
                                     userData_one_crv.myElementDataCurve.addPointSupport(-1, userData_two_edge.support.dispX, userData_two_edge.support.dispY,
                                         userData_two_edge.support.dispZ, userData_two_edge.support.rotation, false, null);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvGeometry.Add(Crv2);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvConstraints.Add(new bool[] {
+                                    TeDaSharpPlugIn.Instance.SupCrvGeometry.Add(Crv2);
+                                    TeDaSharpPlugIn.Instance.SupCrvConstraints.Add(new bool[] {
                                         userData_two_edge.support.dispX, userData_two_edge.support.dispY, userData_two_edge.support.dispZ, userData_two_edge.support.rotation });
                                     List<Vector3d> directions = new List<Vector3d>();
                                     foreach (var dir in userData_two_edge.support.directions)
@@ -1038,7 +1038,7 @@ namespace TeDaSharp.Analyses
                                         if (dir.Count > 2)
                                             directions.Add(new Vector3d(dir[0], dir[1], dir[2]));
                                     }
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvDirections.Add(directions);
+                                    TeDaSharpPlugIn.Instance.SupCrvDirections.Add(directions);
                                 }
                                 if (userData_two_edge.load != null)
                                 {
@@ -1058,8 +1058,8 @@ namespace TeDaSharp.Analyses
                                     else if (userData_two_edge.load.description == "MOMENT")
                                         type = 5;
 
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvGeometry.Add(Crv2);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvStyle.Add(new double[] {
+                                    TeDaSharpPlugIn.Instance.LoadCrvGeometry.Add(Crv2);
+                                    TeDaSharpPlugIn.Instance.LoadCrvStyle.Add(new double[] {
                                         userData_two_edge.load.loadX, userData_two_edge.load.loadY, userData_two_edge.load.loadZ, userData_two_edge.load.factor, type });
                                 }
                             }
@@ -1083,8 +1083,8 @@ namespace TeDaSharp.Analyses
                                     edge_userdata.support = new BRepElementEdgeSupport(userData_two_edge.support.dispX, userData_two_edge.support.dispY, userData_two_edge.support.dispZ, userData_two_edge.support.rotation, userData_two_edge.support.directions);
                                     edge_userdata.support.DomainU[0] = intersection[i].OverlapA.Min;
                                     edge_userdata.support.DomainU[1] = intersection[i].OverlapA.Max;
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvGeometry.Add(newEdge[0]);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvConstraints.Add(new bool[] {
+                                    TeDaSharpPlugIn.Instance.SupCrvGeometry.Add(newEdge[0]);
+                                    TeDaSharpPlugIn.Instance.SupCrvConstraints.Add(new bool[] {
                                         userData_two_edge.support.dispX, userData_two_edge.support.dispY, userData_two_edge.support.dispZ, userData_two_edge.support.rotation });
                                     List<Vector3d> directions = new List<Vector3d>();
                                     foreach (var dir in userData_two_edge.support.directions)
@@ -1092,7 +1092,7 @@ namespace TeDaSharp.Analyses
                                         if (dir.Count > 2)
                                             directions.Add(new Vector3d(dir[0], dir[1], dir[2]));
                                     }
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).SupCrvDirections.Add(directions);
+                                    TeDaSharpPlugIn.Instance.SupCrvDirections.Add(directions);
                                 }
                                 if (userData_two_edge.load != null)
                                 {
@@ -1112,8 +1112,8 @@ namespace TeDaSharp.Analyses
                                         userData_two_edge.load.loadZ, userData_two_edge.load.factor, userData_two_edge.load.description);
                                     edge_userdata.load.DomainU[0] = intersection[i].OverlapA.Min;
                                     edge_userdata.load.DomainU[1] = intersection[i].OverlapA.Max;
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvGeometry.Add(newEdge[0]);
-                                    (TeDaSharpPlugIn.Instance as TeDaSharpPlugIn).LoadCrvStyle.Add(new double[] {
+                                    TeDaSharpPlugIn.Instance.LoadCrvGeometry.Add(newEdge[0]);
+                                    TeDaSharpPlugIn.Instance.LoadCrvStyle.Add(new double[] {
                                         userData_two_edge.load.loadX, userData_two_edge.load.loadY, userData_two_edge.load.loadZ, userData_two_edge.load.factor, type });
                                 }
                                 DesignBrepEles.Add(newEdge[0]);
