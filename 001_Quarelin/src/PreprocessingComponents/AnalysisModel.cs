@@ -1542,7 +1542,7 @@ namespace Quarelin.PreprocessingComponents
                         Vector3d normal;
                         curTrimSrf.ClosestPoint(pointSupport.Point, out closestPoint, out ci, out s, out t, tolerance * 10.0, out normal);
 
-                        if (ci.ComponentIndexType.GetHashCode() == 3)
+                        if (ci.ComponentIndexType == ComponentIndexType.BrepFace)
                         {
                             var surfaceface = curTrimSrf.Faces[ci.Index].UnderlyingSurface();
                             if (closestPoint.DistanceTo(pointSupport.Point) < 0.0002)
@@ -1573,7 +1573,7 @@ namespace Quarelin.PreprocessingComponents
                             }
                         }
 
-                        else if (ci.ComponentIndexType.GetHashCode() == 2)
+                        else if (ci.ComponentIndexType == ComponentIndexType.BrepEdge)
                         {
                             //uniform face index array
                             var faceIndices = curTrimSrf.Edges[ci.Index].AdjacentFaces();
@@ -1672,7 +1672,7 @@ namespace Quarelin.PreprocessingComponents
                         Point3d closestPoint;
                         Vector3d normal;
                         curTrimSrf.ClosestPoint(ctPoint.Point1, out closestPoint, out ccIndex, out parameter_1_u, out parameter_1_v, 0.1, out normal);
-                        if (ccIndex.ComponentIndexType.GetHashCode() == 3)
+                        if (ccIndex.ComponentIndexType == ComponentIndexType.BrepFace)
                         {
                             var surface = curTrimSrf.Faces[ccIndex.Index].UnderlyingSurface();
                             if (closestPoint.DistanceTo(ctPoint.Point1) < 0.0001)
@@ -1690,7 +1690,7 @@ namespace Quarelin.PreprocessingComponents
                         Vector3d normal;
                         curTrimSrf.ClosestPoint(ctPoint.Point2, out closestPoint, out ccIndex2, out parameter_2_u, out parameter_2_v, 0.1, out normal);
 
-                        if (ccIndex2.ComponentIndexType.GetHashCode() == 3)
+                        if (ccIndex2.ComponentIndexType == ComponentIndexType.BrepFace)
                         {
                             var surface = curTrimSrf.Faces[ccIndex2.Index].UnderlyingSurface();
                             if (closestPoint.DistanceTo(ctPoint.Point2) < 0.0001)

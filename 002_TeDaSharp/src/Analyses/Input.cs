@@ -667,13 +667,12 @@ namespace TeDaSharp.Analyses
                     double s, t;
                     Vector3d normal;
                     Brep.ClosestPoint(midPoint, out closestPoint, out ci, out s, out t, 0.1, out normal);
-                    int comptype = ci.ComponentIndexType.GetHashCode();
                     Surface surf;
-                    if (comptype == 3)  // 3 == brep face and 2 == brepEdge
+                    if (ci.ComponentIndexType == ComponentIndexType.BrepFace)
                     {
                         surf = Brep.Faces[ci.Index].UnderlyingSurface();
                     }
-                    else if (comptype == 2)
+                    else if (ci.ComponentIndexType == ComponentIndexType.BrepEdge)
                     {
                         // AdjacentFaces returns the index of the brep faces - need to use a brep function
                         int faceID = Brep.Edges[ci.Index].AdjacentFaces()[0];
@@ -795,14 +794,13 @@ namespace TeDaSharp.Analyses
                     double s, t;
                     Vector3d normal;
                     Brep.ClosestPoint(overlapPoints[j], out ClosestPoint, out ci, out s, out t, 0.1, out normal);
-                    int comptype = ci.ComponentIndexType.GetHashCode();
-                    if (comptype == 3)  // face
+                    if (ci.ComponentIndexType == ComponentIndexType.BrepFace)  // face
                     {
                         surf = Brep.Faces[ci.Index].UnderlyingSurface();
                         if (ClosestPoint.DistanceTo(overlapPoints[j]) < 0.0001)
                             brepID = (surf.UserData.Find(typeof(UserDataSurface)) as UserDataSurface).myElementDataSurface.ID;
                     }
-                    else if (comptype == 2) // edge
+                    else if (ci.ComponentIndexType == ComponentIndexType.BrepEdge) // edge
                     {
                         int[] faceIDs = Brep.Edges[ci.Index].AdjacentFaces();
                         surf = Brep.Faces[faceIDs[0]].UnderlyingSurface();
@@ -1135,12 +1133,11 @@ namespace TeDaSharp.Analyses
             double s, t;
             Vector3d normal;
             Brep.ClosestPoint(Pt, out closestPoint, out ci, out s, out t, 0.1, out normal);
-            int comptype = ci.ComponentIndexType.GetHashCode();
-            if (comptype == 3)  // face
+            if (ci.ComponentIndexType == ComponentIndexType.BrepFace)  // face
             {
                 srf = Brep.Faces[ci.Index].UnderlyingSurface();
             }
-            if (comptype == 2) // edge
+            if (ci.ComponentIndexType == ComponentIndexType.BrepEdge) // edge
             {
                 int[] faceIDs = Brep.Edges[ci.Index].AdjacentFaces();
                 srf = Brep.Faces[faceIDs[0]].UnderlyingSurface();
