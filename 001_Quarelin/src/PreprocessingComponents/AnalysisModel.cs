@@ -1068,7 +1068,7 @@ namespace Quarelin.PreprocessingComponents
                                     }
                                     else if ((t1).IsParallelTo(t0) == -1)
                                     {
-                                        var domTStart = Convert.ToDouble(crv.Domain[1]);
+                                        var domTStart = crv.Domain[1];
                                         var prevNormDer = crv.TangentAt((domTStart - crv.Domain[0]) * 0.5);
                                         while (prevNormDer.IsParallelTo(beamAxisTangents[0]) == -1)
                                         {
@@ -2075,7 +2075,7 @@ namespace Quarelin.PreprocessingComponents
 
                     if (closestPoint.DistanceTo(dispLoad.Point) < 0.0001)
                     {
-                        var userData = (structSrf as Surface).UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
+                        var userData = structSrf.UserData.Find(typeof(UserDataSurface)) as UserDataSurface;
                         if (userData == null)
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Trying to add Load to Object without UserData!");
