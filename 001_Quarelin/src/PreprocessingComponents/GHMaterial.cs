@@ -45,8 +45,8 @@ namespace Quarelin.PreprocessingComponents
             List<double> young = new List<double>();
             double expansion = 0.0;
             double nue = 0.2;
-            var strength = 2.0;
-            double density = 0.0;
+            var density = 2.0;
+            double strength = 0.0;
 
             if (!DA.GetData(0, ref name))
             {
@@ -72,11 +72,11 @@ namespace Quarelin.PreprocessingComponents
             {
                 return;
             }
-            if (!DA.GetData(5, ref strength))
+            if (!DA.GetData(5, ref density))
             {
                 return;
             }
-            if (!DA.GetData(6, ref density))
+            if (!DA.GetData(6, ref strength))
             {
                 return;
             }
@@ -91,17 +91,17 @@ namespace Quarelin.PreprocessingComponents
             ElementMaterial elementMat = null;
             if (type == "LIN_ELAST_ISOTROPIC")
             {
-                elementMat = new MaterialLinElastIsotrop(0, name, type, young[0], nue, strength, expansion, 0, density);
+                elementMat = new MaterialLinElastIsotrop(0, name, type, young[0], nue, density, expansion, 0, strength);
             }
             else if (type == "LIN_ELAST_ORTHOTROPIC")
             {
                 if (young.Count > 1)
                 {
-                    elementMat = new MaterialLinElastOrthotrop(0, name, type, young[0], young[1], nue, expansion, strength, 0.0, 0, density);
+                    elementMat = new MaterialLinElastOrthotrop(0, name, type, young[0], young[1], nue, expansion, density, 0.0, 0, strength);
                 }
                 else
                 {
-                    elementMat = new MaterialLinElastOrthotrop(0, name, type, young[0], young[0], nue, expansion, strength, 0.0, 0, density);
+                    elementMat = new MaterialLinElastOrthotrop(0, name, type, young[0], young[0], nue, expansion, density, 0.0, 0, strength);
                     this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Young's Modulus of second direction is set to the Young's Modulus of first direction");
                 }
                 
