@@ -2134,7 +2134,6 @@ namespace Quarelin.PreprocessingComponents
                                                 userData.myElementDataSurface.vertexDisplacements[userData.myElementDataSurface.vertexDisplacements.Count - 1].LdCurve
                                                     = dispLoad.LDCurve;
                                                 dispLoad.LDCurve.ID = TeDaSharpPlugIn.Instance.AddLDCurve(dispLoad.LDCurve);
-                                                divPointCheckResult = true;
                                             }
                                         }
                                     }

@@ -98,11 +98,7 @@ namespace TeDaSharp.Analyses
             {
                 TeDaSharpPlugIn.Instance.LoadCombinations.Add(1); //Default value of 1
             }
-            // Carat++ reads numbers with a decimal point, whatever the culture of this machine
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-            try { return getInputText(activeElements, activeNonBrepElements, activeBcElements); }
-            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            return getInputText_GH(activeElements, activeNonBrepElements, activeBcElements);
         }
 
         public virtual List<string> getInputText_GH(List<GeometryBase> activeElements, List<GeometryBase> activeNonBrepElements, List<GeometryBase> activeBcElements)
