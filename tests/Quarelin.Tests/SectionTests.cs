@@ -71,6 +71,13 @@ namespace Quarelin.Tests
             Assert.Equal(2850, Out<double>(de, 0), 9);
             Assert.Equal(19.43e6, Out<double>(de, 1), 3);
             Assert.Equal(1020, Out<double>(de, 6), 9);
+
+            // table rows: IPE 100's area, HE 600 A's inertia and moduli are its own
+            var ipe100 = Deconstruct(Add<GHSectionProfile>((0, "IPE 100")));
+            var he600 = Deconstruct(Add<GHSectionProfile>((0, "HE 600 A")));
+            Solve();
+            Assert.Equal(1030e-6, Out<double>(ipe100, 0), 12);
+            Assert.Equal(new[] { 1412e-6, 112.7e-6, 3978e-9, 4787e-6, 751.4e-6 }, Values(he600).Skip(1).Take(5).Select(v => Math.Round(v, 12)));
         }
 
         [Fact]

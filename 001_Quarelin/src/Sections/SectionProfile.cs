@@ -84,7 +84,7 @@ namespace Quarelin.Sections
             }
             else if (_Profile == "IPE 100")
             {
-                Area = 760E+0 * scale2;
+                Area = 1030E+0 * scale2;
                 Iy = 1.71E+6 * scale4;
                 Iz = 159E+3 * scale4;
                 It = 12E+3 * scale4;
@@ -607,20 +607,20 @@ namespace Quarelin.Sections
             else if (_Profile == "HE 600 A")
             {
                 Area = 22650E+0 * scale2;
-                Iy = 1752E+6 * scale4;
-                Iz = 117.2E+6 * scale4;
-                It = 4483E+3 * scale4;
-                Wy = 5474E+3 * scale3;
-                Wz = 781.6E+3 * scale3;
-            }
-            else if (_Profile == "HE 650 A")
-            {
-                Area = 24160E+0 * scale2;
                 Iy = 1412E+6 * scale4;
                 Iz = 112.7E+6 * scale4;
                 It = 3978E+3 * scale4;
                 Wy = 4787E+3 * scale3;
                 Wz = 751.4E+3 * scale3;
+            }
+            else if (_Profile == "HE 650 A")
+            {
+                Area = 24160E+0 * scale2;
+                Iy = 1752E+6 * scale4;
+                Iz = 117.2E+6 * scale4;
+                It = 4483E+3 * scale4;
+                Wy = 5474E+3 * scale3;
+                Wz = 781.6E+3 * scale3;
             }
             else if (_Profile == "HE 700 A")
             {
