@@ -115,6 +115,15 @@ namespace Quarelin.Tests
             Solve();
             Assert.Contains("Kiwi!3d cannot refine periodic curves. Refinement.U is set to 1!", Warnings(beam));
             Assert.Equal(1, ((RefinementCurve)Out<StructuralElement1DBeam>(beam, 0).Refinement).KnotSubDivU);
+
+            // one refinement for a periodic and an open cable: only the periodic one loses its subdivision
+            var cable = Add<GHCable>((0, new[] { ring, Segment(O, new Point3d(5, 0, 0)) }), (2, 0.02), (3, 5.0));
+            Wire(mat, 0, cable, 1); Wire(rf, 0, cable, 5);
+            Solve();
+            var cables = Out(cable, 0).Cast<StructuralElement1DCable>().ToList();
+            Assert.Equal(1, ((RefinementCurve)cables[0].Refinement).KnotSubDivU);
+            Assert.Equal(3, ((RefinementCurve)cables[1].Refinement).KnotSubDivU);
+            Assert.Equal(3, Out<RefinementCurve>(rf, 0).KnotSubDivU);
         }
 
         [Fact]

@@ -132,7 +132,7 @@ namespace Quarelin.Preprocessing
             {
                 if (curvelist[i].IsPeriodic && Refinementlist[i].KnotSubDivU > 1)
                 {
-                    Refinementlist[i].KnotSubDivU = 1;
+                    Refinementlist[i] = new RefinementCurve(Refinementlist[i].PDeg, 1, Refinementlist[i].ApproxEleSizeU, Refinementlist[i].KnotInsertType);
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Kiwi!3d cannot refine periodic curves. Refinement.U is set to 1!");
                 }
                 structEle.Add(new StructuralElement1DCable(curvelist[i], Materiallist[i], Cablediameterlist[i], actualPrestresslist[i], PrestressControllist[i], 
