@@ -445,7 +445,7 @@ namespace Quarelin.Postprocessing.GUI
 
             }
             // check if m_Levels has changed
-            if (!m_outOfDate)
+            if (!m_outOfDate && !m_needUpdate)
             {
                 if (levels.Count == m_levels.Count)
                 {
@@ -683,8 +683,8 @@ namespace Quarelin.Postprocessing.GUI
             this.RecordUndoEvent("Set Gradient");
             this.Gradient = gi.Gradient;
             this.m_gradientIndex = gi.Index;
+            this.m_needUpdate = true;
             this.ExpireSolution(true);
-            this.m_outOfDate = false;
 
 
         }
