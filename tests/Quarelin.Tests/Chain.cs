@@ -44,7 +44,7 @@ namespace Quarelin.Tests
             return Run(beam, sup);
         }
 
-        GH_Component Run(GH_Component element, GH_Component support)
+        protected GH_Component Run(GH_Component element, GH_Component support)
         {
             var am = Add<GHAnalysisModel>();
             Wire(Add<GHAnalysis>(), 0, am, 0); Wire(element, 0, am, 1); Wire(support, 0, am, 2); Wire(Load, 0, am, 3);

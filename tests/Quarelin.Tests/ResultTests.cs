@@ -4,8 +4,13 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Grasshopper.GUI;
+using Grasshopper.GUI.Gradient;
+using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Quarelin.Postprocessing.GUI;
+using Quarelin.Preprocessing;
+using Quarelin.Preprocessing.GUI;
 using Quarelin.StructuralElements;
 using Rhino.Geometry;
 using Xunit;
@@ -18,6 +23,21 @@ namespace Quarelin.Tests
 
         /// <summary>The vertex colours of a mesh (the stand-in keeps them in an internal list).</summary>
         static List<int> Colours(Mesh m) { return Enumerable.Range(0, m.VertexColors.Count).Select(i => m.VertexColors[i].ToArgb()).ToList(); }
+
+        /// <summary>Picks preset k in the component's Gradient Style menu, as a mouse press on it does.</summary>
+        static GH_Gradient PickGradient(GH_Component c, int k)
+        {
+            var item = (GH_GradientMenuItem)Menu(c)["Gradient Style"].DropDownItems[k];
+            typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+            return item.Gradient;
+        }
+
+        /// <summary>The legend colours of an output: the gradient's ends come first and last.</summary>
+        static void AssertLegendOf(GH_Gradient gradient, List<object> legend)
+        {
+            Assert.Equal(gradient.ColourAt(0).ToArgb(), ((Color)legend[0]).ToArgb());
+            Assert.Equal(gradient.ColourAt(1).ToArgb(), ((Color)legend[legend.Count - 1]).ToArgb());
+        }
 
         static double Length(Line l) { return l.From.DistanceTo(l.To); }
 
@@ -71,12 +91,38 @@ namespace Quarelin.Tests
             Assert.Contains(Color.Red.ToArgb(), Colours(mesh));
             Assert.Equal(new[] { "DrawMeshFalseColors" }, Preview(plot).Select(c => c.Method));
 
+            AssertLegendOf(PickGradient(plot, 0), Out(plot, 3));   // a picked gradient recolours at once; the next model is still solved anew
             Set(Load, 3, 4.0);
             Load.ExpireSolution(true);
             Assert.Equal(2 * domain.Min, Out<Interval>(plot, 2).Min, 6);
 
             Menu(plot)["Smooth ColourPlot (not so fast)"].PerformClick();
             Assert.Equal(289, Out<Mesh>(plot, 1).Vertices.Count);   // smooth: 16 × 16 quads
+        }
+
+        [Fact]
+        public void SurfaceColourPlot_MeshesAnewEveryPatchWhoseDeformationChanged()
+        {
+            var loaded = Rectangle(10, 5);
+            var still = Rectangle(10, 5, -3);   // the last patch: unloaded, it keeps its shape at any scale
+            var mem = Add<GHMembrane>((0, new[] { loaded, still }));
+            Wire(Add<GHMaterialDefaults>(), 0, mem, 1); Wire(Add<GHSurfaceRefinement>(), 0, mem, 5);
+            var sup = Add<GHSupportBcCurve>((0, new[] { Segment(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), Segment(new Point3d(0, 0, -3), new Point3d(10, 0, -3)) }));
+            Load = Add<GHSurfaceLoad>((0, loaded.DuplicateBrep()), (3, 2.0));
+            Run(mem, sup);
+            var def = Add<GHDeformedModel>((2, 10.0));
+            var plot = Add<GHSurfaceColourPlot>((1, 3));
+            Wire(Solver, 0, def, 0); Wire(def, 0, plot, 0);
+            Solve();
+            Func<int, double> minZ = k => Out(plot, 1).Cast<Mesh>().ElementAt(k).Vertices.ToPoint3dArray().Min(v => v.Z);
+            double sag = minZ(0);
+            Assert.True(sag < 0);
+
+            Result().isUpdated = false;   // as the solver hands on its stored model when nothing changed
+            Set(def, 2, 20.0);
+            def.ExpireSolution(true);
+            Assert.Equal(2 * sag, minZ(0), 6);
+            Assert.Equal(-3, minZ(1), 9);
         }
 
         [Theory]
@@ -107,8 +153,7 @@ namespace Quarelin.Tests
             Assert.Equal(10, levels.Count);
             Assert.Equal(z.Min() + 0.01 * range, levels[0], 9);
             Assert.Equal(0.098 * range, levels[1] - levels[0], 9);
-            var lines = iso.Params.Output[0].VolatileData;
-            Func<int, List<Curve>> level = k => lines.get_Branch(new GH_Path(0, k)).Select(g => (Curve)g.ScriptVariable()).ToList();
+            Func<int, List<Curve>> level = k => iso.Params.Output[0].VolatileData.get_Branch(new GH_Path(0, k)).Select(g => (Curve)g.ScriptVariable()).ToList();
             Assert.All(Enumerable.Range(0, 10), k => Assert.NotEmpty(level(k)));
             Func<int, double> meanY = k => level(k).Average(c => c.PointAtNormalizedLength(0.5).Y);
             Assert.True(meanY(0) > meanY(9));   // the deepest level lies far from the supported edge y = 0
@@ -118,6 +163,13 @@ namespace Quarelin.Tests
             Menu(iso)["Show Level Numbers"].PerformClick();
             var calls = Preview(iso);
             Assert.Equal(calls.Count(c => c.Method == "DrawCurve"), calls.Count(c => c.Method == "Draw3dText"));
+
+            Result().isUpdated = false;   // as the solver hands on its stored model when nothing changed
+            AssertLegendOf(PickGradient(iso, 0), Out(iso, 2));
+            Set(Load, 3, 4.0);   // after a gradient pick, a new model is still cut anew
+            Load.ExpireSolution(true);
+            Assert.Equal(2 * levels[0], Out(iso, 1).Cast<double>().First(), 9);
+            Assert.All(Enumerable.Range(0, 10), k => Assert.NotEmpty(level(k)));
         }
 
         [Fact]

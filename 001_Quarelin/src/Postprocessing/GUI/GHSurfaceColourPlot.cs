@@ -330,9 +330,9 @@ namespace Quarelin.Postprocessing.GUI
 
                 if (BreptoMesh.Count == StoreBreps.Count && BreptoMesh.Count != 0)
                 {
+                    isDup = true;
                     for (int BrNo = 0; BrNo < BreptoMesh.Count; BrNo++)
                     {
-                        isDup = true;
                         if (!BreptoMesh[BrNo].IsDuplicate(StoreBreps[BrNo], DocumentTolerance()))
                         {
                             isDup = false;
@@ -698,9 +698,8 @@ namespace Quarelin.Postprocessing.GUI
             RecordUndoEvent("Set Gradient");
             Gradient = item.Gradient;
             gradientIndex = item.Index;
-            ExpireSolution(true);
-
             resetColourDomain = true;
+            ExpireSolution(true);
         }
 
 
