@@ -442,7 +442,14 @@ namespace TeDaSharp.Elements
             }
             else
             {
-                types.Add("CLAMPED");
+                if (bool_dispX == true && bool_dispY == true && bool_dispZ == true) types.Add("CLAMPED");
+                else if (bool_dispX == false && bool_dispY == false && bool_dispZ == false) types.Add("CLAMPED_COUPLING");
+                else
+                {
+                    types.Add(bool_dispX == true ? "CLAMPED_X" : "CLAMPED_X_COUPLING");
+                    types.Add(bool_dispY == true ? "CLAMPED_Y" : "CLAMPED_Y_COUPLING");
+                    types.Add(bool_dispZ == true ? "CLAMPED_Z" : "CLAMPED_Z_COUPLING");
+                }
             }
 
             return new Dictionary<string, object>

@@ -299,6 +299,8 @@ namespace TeDaSharp.Analyses
                                 visualVertices.Add((Dictionary<string, object>)hallo["Geometry"]);
 
                                 bl["vertices"] = visualVertices;
+                                found1 = false;
+                                found2 = false;
 
                             }
                         }

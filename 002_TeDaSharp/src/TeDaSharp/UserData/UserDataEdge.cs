@@ -599,6 +599,8 @@ namespace TeDaSharp.UserData
 
             if (this.rod != null)
             {
+                bRepElements.Add(this.rod.getCaratBRepElementNURBSCord(elementIndex, this.PartID, this.relElID, this.relPatchPar));
+
                 refinements.Add(this.rod.getCaratRefinement(elementIndex));
             }
 
@@ -798,6 +800,12 @@ namespace TeDaSharp.UserData
 
             }
 
+            if (dict.ContainsKey("Disp"))
+            {
+                String restorestring = (string)dict["Disp"];
+                this.disp = serializer.Deserialize<BRepElementEdgeDisplacement>(restorestring);
+            }
+
             return true;
         }
 
@@ -809,6 +817,7 @@ namespace TeDaSharp.UserData
             string jsonString2 = serializer.Serialize(this.cord);
             string jsonString3 = serializer.Serialize(this.load);
             string jsonString4 = serializer.Serialize(this.rod);
+            string jsonString5 = serializer.Serialize(this.disp);
 
             Rhino.Collections.ArchivableDictionary properties = new Rhino.Collections.ArchivableDictionary(1, "Physical");
 
@@ -816,6 +825,7 @@ namespace TeDaSharp.UserData
             properties.Set("Cord", jsonString2);
             properties.Set("Load", jsonString3);
             properties.Set("Rod", jsonString4);
+            properties.Set("Disp", jsonString5);
 
             archive.WriteDictionary(properties);
             return true;
